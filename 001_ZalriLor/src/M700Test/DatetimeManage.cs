@@ -1,0 +1,9 @@
+namespace M700Test
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    public class DatetimeManage
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.ObjectModel;
+
+namespace ZalriLor
+{
+    /// <summary>
+    /// Adding or removing items raises change notifications, so bound WPF lists refresh.
+    /// </summary>
+    public class EmpProfileArr : ObservableCollection<EmpProfile>
+    {
+		#region Constructors 
+
+        public EmpProfileArr(){}
+		
+		#endregion
+    }
+}
