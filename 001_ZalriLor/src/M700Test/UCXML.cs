@@ -95,6 +95,10 @@ namespace M700Test
                      mDataSet.ReadXml(path);
 
                 }
+                if (mDataSet.Tables.Count == 0)
+                {
+                    mDataSet.Tables.Add("MacroId").Columns.AddRange(new[] { new DataColumn("name"), new DataColumn("macroId") });
+                }
                 for(int i=0 ; i<mDataSet.Tables[0].Rows.Count;i++)
                 {
                     if(marcoName ==mDataSet.Tables[0].Rows[i]["name"].ToString())

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using System.Windows.Controls.Primitives;
 using System.Collections.ObjectModel;
+using UserControlEx;
 
 namespace ZalriLor
 {
