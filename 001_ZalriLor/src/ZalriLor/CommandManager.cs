@@ -116,11 +116,14 @@ namespace ZalriLor
         }
 
         /// <summary>
-        /// Sends the first packet of a profile; the acknowledgements send the rest.
+        /// Queues a profile's packets for SynProfile_Manage.SendMouseProfileData and sends the
+        /// first; the acknowledgements send the rest.
         /// </summary>
         public static List<byte[]> SetLocalProfile(HIDCommonClass hid, byte[] profileData)
         {
             List<byte[]> packets = Gen_Packets(CMD_PROFILE_DATA, profileData);
+            SynProfile_Manage.sendProfileData = packets;
+            SynProfile_Manage.howBag = 0;
             hid.SendToDevice64(packets[0], false, 1);
             return packets;
         }

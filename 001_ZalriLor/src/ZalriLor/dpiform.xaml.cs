@@ -140,7 +140,7 @@ namespace ZalriLor
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             IsLoadedForm = true;        //窗口加载完成的标志
-            if (MainWindow.mCurProfStatus == CurProfileStatus.OnBoard && !MainWindow.IsFinishLoad)//第二次选择端口加载fm配置
+            if (MainWindow.mCurProfStatus == CurProfileStatus.Onboard && !MainWindow.IsFinishLoad)//第二次选择端口加载fm配置
             {
                 this.DataBingding();
                 switch (MainWindow.mCurProfData.Dpi_num)
@@ -329,7 +329,7 @@ namespace ZalriLor
 
                 // The rate is stored in the on-board or the current local profile before it is
                 // sent, so both reflect the same value.
-                if (MainWindow.mCurProfStatus == CurProfileStatus.OnBoard)
+                if (MainWindow.mCurProfStatus == CurProfileStatus.Onboard)
                 {
                     MainWindow.OnboardPrifle.gears_N_Report[0] = Arrow;
                 }
@@ -1740,7 +1740,7 @@ namespace ZalriLor
                 // Argument 1 selects which default profile is fetched. The same fields are copied
                 // in both branches.
                 Entity_MouseProfile Mprofile = SynProfile_Manage.GetDefaultEntity_Profile(1);
-                if (MainWindow.mCurProfStatus == CurProfileStatus.OnBoard) //如果是当前板载模式
+                if (MainWindow.mCurProfStatus == CurProfileStatus.Onboard) //如果是当前板载模式
                 {
                     //直接用默认profile覆盖当前板载的profile
                     CommandManager.ReUseDefault(MainWindow._MouseHid, 2, (byte)MainWindow.CurMouseProfileIndex);
