@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using cyFingerTek;
-using cyFPModule;
 
 namespace ZalriLor
 {
