@@ -24,7 +24,7 @@ namespace ZalriLor
         public static MouseProfileData mCurProfData = new MouseProfileData();
         public static CurProfileStatus mCurProfStatus = CurProfileStatus.Local;
         public static int CurMouseProfileIndex = LocalSlot;
-        public static Entity_MouseProfile[] MProfile_Entity = new Entity_MouseProfile[LocalSlot + 1];
+        public static Entity_MouseProfile[] MProfile_Entity = Enumerable.Range(0, LocalSlot + 1).Select(i => new Entity_MouseProfile()).ToArray();
         public static Entity_MouseProfile OnboardPrifle = new Entity_MouseProfile();
         public static ObservableCollection<EmpProfile> FwProfileNames = new ObservableCollection<EmpProfile>();
         /// <summary>The PID of the local profile in the store.</summary>
@@ -49,6 +49,13 @@ namespace ZalriLor
         public MainWindow()
         {
             InitializeComponent();
+            myDpiForm.DPITabUpdate_event += () =>
+            {
+                IsSwitching = true;
+                mCurProfData.Load(MProfile_Entity[CurMouseProfileIndex]);
+                IsSwitching = false;
+            };
+            mCurProfData.PropertyChanged += MCurProfData_PropertyChanged;
             _MouseHid.isReadEvent = true;
             _MouseHid.PacketAck_Event += MouseHid_PacketAck;
             _MouseHid.DeviceRemoved_Event += () => Dispatcher.BeginInvoke(new Action(MouseRemoved));
@@ -79,6 +86,37 @@ namespace ZalriLor
         private void Window_SourceInitialized(object sender, EventArgs e)
         {
             _MouseHid.frmMouseHandle = new WindowInteropHelper(this).Handle;
+        }
+
+        /// <summary>The profile being edited: the local one, or the on-board slot.</summary>
+        private static Entity_MouseProfile CurrentEntity
+        {
+            get { return mCurProfStatus == CurProfileStatus.Local ? MProfile_Entity[CurMouseProfileIndex] : OnboardPrifle; }
+        }
+
+        /// <summary>
+        /// Keeps the profile's Y-enable flags, level count, active level and pointer speed in step
+        /// with the performance page.
+        /// </summary>
+        private void MCurProfData_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName.StartsWith("IsEnableY_"))
+            {
+                int level = e.PropertyName[e.PropertyName.Length - 1] - '0';
+                CurrentEntity.dpi_Enable_Y[level] = (byte)(mCurProfData.IsEnableY(level) ? 1 : 0);
+            }
+            else if (e.PropertyName == "Dpi_max")
+            {
+                CurrentEntity.dpi_max[0] = (byte)Math.Max(0, mCurProfData.Dpi_max - 1);
+            }
+            else if (e.PropertyName == "Dpi_num")
+            {
+                CurrentEntity.Cur_gears[0] = (byte)mCurProfData.Dpi_num;
+            }
+            else if (e.PropertyName == "PreSpeed")
+            {
+                CurrentEntity.moreSpeed[0] = (byte)mCurProfData.PreSpeed;
+            }
         }
 
         private bool FindMouse()
@@ -116,7 +154,6 @@ namespace ZalriLor
         {
             for (int i = 0; i < LocalSlot; i++)
             {
-                MProfile_Entity[i] = new Entity_MouseProfile();
                 Encoding.UTF8.GetBytes("板载配置" + (i + 1)).CopyTo(MProfile_Entity[i].ProfileName, 0);
             }
             int lastType = (int)CurProfileStatus.Local;

@@ -1136,7 +1136,6 @@ namespace ZalriLor
                     }
                 }
             }
-            e.Handled = false;
         }
 
         private void txt_TextChanged(object sender, TextChangedEventArgs e)
