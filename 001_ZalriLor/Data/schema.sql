@@ -54,3 +54,4 @@ CREATE TABLE IF NOT EXISTS PloyChrome (
   name TEXT NOT NULL,
   Datas BLOB
 );
+INSERT OR IGNORE INTO PloyChrome(PID, name, Datas) VALUES (1, '灯效1', CAST('{"LayerItems":[],"SelectAble":[0,1,2,3,4,5,6]}' AS BLOB));

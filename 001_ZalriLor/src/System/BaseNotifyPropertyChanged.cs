@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Linq.Expressions;
+using System.Runtime.CompilerServices;
 
 namespace System
 {
@@ -19,6 +20,13 @@ namespace System
             var memberExpression = propertyExpression.Body as MemberExpression;
             string memberName = memberExpression.Member.Name;
             OnPropertyChanged(memberName);
+        }
+
+        /// <summary>Sets a property's field and raises PropertyChanged for it.</summary>
+        protected void Set<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
+        {
+            field = value;
+            OnPropertyChanged(propertyName);
         }
 
         public virtual event PropertyChangedEventHandler PropertyChanged;

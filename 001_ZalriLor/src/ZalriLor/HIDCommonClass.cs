@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using HidSharp;
 using ZalriLor.HidClass;
+using ZalriLor.UsbHid;
 
 namespace ZalriLor
 {

@@ -56,6 +56,15 @@ namespace ZalriLor
                 IsSwitching = false;
             };
             mCurProfData.PropertyChanged += MCurProfData_PropertyChanged;
+            myMouseLight_1.SaveProfile_event += () =>
+            {
+                StoreSentLight();
+                if (mCurProfStatus == CurProfileStatus.Local)
+                {
+                    IsNeedSave = true;
+                }
+            };
+            myMouseLight_2.BackMouselightEvent += num => tbCtrl_Main.SelectedItem = M_SingleLight;
             _MouseHid.isReadEvent = true;
             _MouseHid.PacketAck_Event += MouseHid_PacketAck;
             _MouseHid.DeviceRemoved_Event += () => Dispatcher.BeginInvoke(new Action(MouseRemoved));
@@ -77,6 +86,7 @@ namespace ZalriLor
             {
                 if (IsNeedSave && mCurProfStatus == CurProfileStatus.Local)
                 {
+                    StoreSentLight();
                     SynProfile_Manage.SaveProfileThread(LocalPid, MProfile_Entity[LocalSlot]);
                 }
             };
@@ -144,6 +154,24 @@ namespace ZalriLor
             {
                 SynProfile_Manage.SendMouseProfileData();
             }
+            else if (command == CommandManager.CMD_LIGHT_DATA)
+            {
+                MouseLight_1.SendMouseLightData();
+            }
+        }
+
+        /// <summary>
+        /// The lighting pages send their light data (the single effect in every zone, or the
+        /// PolyChrome zones) through MouseLight_1.sendLightData: the last data sent becomes the
+        /// current profile's.
+        /// </summary>
+        private static void StoreSentLight()
+        {
+            byte[] light = MouseLight_1.sendLightData.SelectMany(p => p.Skip(5).Take(p[4])).ToArray();
+            if (light.Length == CurrentEntity.LightData.Length)
+            {
+                CurrentEntity.LightData = light;
+            }
         }
 
         /// <summary>
@@ -200,6 +228,7 @@ namespace ZalriLor
         {
             IsSwitching = true;
             CurMouseProfileIndex = slot;
+            MouseLight_1.sendLightData.Clear();
             if (slot == LocalSlot)
             {
                 mCurProfStatus = CurProfileStatus.Local;

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Media;
 using ZalriLor.Model;
@@ -34,12 +33,6 @@ namespace ZalriLor
         public event DpiLevel SetReportEvent;
         public event DpiLevel SetGrade_NEvent;
         public event DpiLevel SetGradeMax_Event;
-
-        private void Set<T>(ref T field, T value, [CallerMemberName] string name = null)
-        {
-            field = value;
-            OnPropertyChanged(name);
-        }
 
         #region DPI
         private int dpi_num, dpi_max, dpi_Default, preSpeed, report, dpi_Cur_X, dpi_Cur_Y;
@@ -127,7 +120,7 @@ namespace ZalriLor
         /// </summary>
         public void initMouseLight_1(int type)
         {
-            DefaultValue_MouseLight d = new DefaultValue_MouseLight();
+            DefaultValue_MouseLight d = MouseLight_1.DefValue_MLight;
             switch (type)
             {
                 case 1001:

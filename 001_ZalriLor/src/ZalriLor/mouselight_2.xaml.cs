@@ -678,22 +678,22 @@ namespace ZalriLor
 
                             break;
                         case 5:
-                            this.tempPloy.Chk_right_enable = true;
+                            this.tempPloy.Chk_wheel_enable = true;
                             this.tempPloy.Chk_wheel = false;
 
                             break;
                         case 3:
-                            this.tempPloy.Chk_right_enable = true;
+                            this.tempPloy.Chk_middle_enable = true;
                             this.tempPloy.Chk_middle = false;
 
                             break;
                         case 4:
-                            this.tempPloy.Chk_right_enable = true;
+                            this.tempPloy.Chk_logo_enable = true;
                             this.tempPloy.Chk_logo = false;
 
                             break;
                         case 6:
-                            this.tempPloy.Chk_right_enable = true;
+                            this.tempPloy.Chk_behind_enable = true;
                             this.tempPloy.Chk_behind = false;
 
                             break;
@@ -709,9 +709,8 @@ namespace ZalriLor
                 tempPloy.LayerItems.RemoveAt(LayerlistBox.SelectedIndex);
                 if (tempPloy.LayerItems.Count > 0)
                 {
-                    // Selects the layer above the deleted one. Deleting the first layer gives -1,
-                    // so nothing is selected and RefreshView disables every zone box.
-                    this.LayerlistBox.SelectedIndex = currIndex - 1;
+                    // Selects the layer above the deleted one, or the new first layer.
+                    this.LayerlistBox.SelectedIndex = Math.Max(0, currIndex - 1);
                 }
 
                 MouseLightManage.savePloyChrome(tempPloy, ((EmpPloychrome)PloyChrome_List2.listbox.SelectedItem).Name);
