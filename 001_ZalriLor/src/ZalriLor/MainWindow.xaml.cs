@@ -99,7 +99,7 @@ namespace ZalriLor
         }
 
         /// <summary>The profile being edited: the local one, or the on-board slot.</summary>
-        private static Entity_MouseProfile CurrentEntity
+        public static Entity_MouseProfile CurrentEntity
         {
             get { return mCurProfStatus == CurProfileStatus.Local ? MProfile_Entity[CurMouseProfileIndex] : OnboardPrifle; }
         }

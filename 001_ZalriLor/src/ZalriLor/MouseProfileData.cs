@@ -259,14 +259,7 @@ namespace ZalriLor
             PreSpeed = profile.moreSpeed[0];
             Report = profile.gears_N_Report[0];
 
-            Str_LeftBtn = GetbtnStr(profile.LeftBtn);
-            Str_RightBtn = GetbtnStr(profile.RightBtn);
-            Str_MimdleBtn = GetbtnStr(profile.MiddleBtn);
-            Str_WhlFrontBtn = GetbtnStr(profile.WhileFront);
-            Str_WhlBehiBtn = GetbtnStr(profile.WhileBehind);
-            Str_CFrontBtn = GetbtnStr(profile.K4Btn);
-            Str_CBehindBtn = GetbtnStr(profile.K5Btn);
-            Str_DefindBtn = GetbtnStr(profile.DPIBtn);
+            LoadButtons(profile);
 
             IsDelayLight = (profile.closeLight_mode[0] & 0x80) != 0;
             MinutesClose = profile.closeLight_mode[0] & 0x7F;
@@ -285,6 +278,19 @@ namespace ZalriLor
             {
                 ChangeLight_1_Event?.Invoke(mode);
             }
+        }
+
+        /// <summary>The display texts of the profile's eight button codes.</summary>
+        public void LoadButtons(Entity_MouseProfile profile)
+        {
+            Str_LeftBtn = GetbtnStr(profile.LeftBtn);
+            Str_RightBtn = GetbtnStr(profile.RightBtn);
+            Str_MimdleBtn = GetbtnStr(profile.MiddleBtn);
+            Str_WhlFrontBtn = GetbtnStr(profile.WhileFront);
+            Str_WhlBehiBtn = GetbtnStr(profile.WhileBehind);
+            Str_CFrontBtn = GetbtnStr(profile.K4Btn);
+            Str_CBehindBtn = GetbtnStr(profile.K5Btn);
+            Str_DefindBtn = GetbtnStr(profile.DPIBtn);
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace ZalriLor
                     if (obj is T)
                         return obj as T;
 
-                    obj = ZalriLor.GetParent(obj);
+                    obj = VisualTreeHelper.GetParent(obj);
                 }
                 return null;
             }
@@ -2587,7 +2587,6 @@ namespace ZalriLor
                     temp.Text = "65535";
                     e.Handled = true;
                 }
-                e.Handled = false;
             }
         }
 
@@ -2965,9 +2964,9 @@ namespace ZalriLor
         private childItem FindVisualChild<childItem>(DependencyObject obj)
             where childItem : DependencyObject
         {
-            for (int i = 0; i < ZalriLor.GetChildrenCount(obj); i++)
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(obj); i++)
             {
-                DependencyObject child = ZalriLor.GetChild(obj, i);
+                DependencyObject child = VisualTreeHelper.GetChild(obj, i);
                 if (child != null && child is childItem)
                     return (childItem)child;
                 else
