@@ -2,7 +2,7 @@
 // It records every output report and answers as the mouse does: it acknowledges each report
 // ([1] the command, [2] 1), keeps the macros uploaded with FE/FD, lists them on FA, returns a
 // body on FC and deletes on FB, reassembles multi-packet light and profile data, and on 0x11
-// leaves the device list (it becomes the bootloader target). Send() lets a caller raise an
+// leaves the device list and becomes the bootloader target (SimulatedBootloaderTarget). Send() lets a caller raise an
 // input report of its own, as a button press or a calibration reply would.
 using System;
 using System.Collections.Concurrent;
@@ -50,8 +50,8 @@ namespace Stubs
         public readonly Dictionary<byte, List<byte>> Macros = new Dictionary<byte, List<byte>>();
         /// <summary>The last complete multi-packet transfer of each command.</summary>
         public readonly Dictionary<byte, byte[]> Transfers = new Dictionary<byte, byte[]>();
-        /// <summary>Raised when the mouse is told to enter its bootloader.</summary>
-        public event Action EnteredBootloader;
+        /// <summary>The flash file of the bootloader target the mouse becomes on 0x11.</summary>
+        public string FlashFile = Path.Combine(Path.GetTempPath(), "zalrilor-flash-" + Guid.NewGuid().ToString("N") + ".txt");
 
         private byte uploadId;
         private readonly List<byte> upload = new List<byte>();
@@ -108,7 +108,7 @@ namespace Stubs
                     SimulatedMouseStream s = stream;
                     stream = null;
                     if (s != null) s.Input.CompleteAdding();
-                    EnteredBootloader?.Invoke();
+                    SimulatedBootloaderTarget.Attach(new SimulatedBootloaderTarget(FlashFile));
                     return;
                 case 0xFE:
                     uploadId = report[2];

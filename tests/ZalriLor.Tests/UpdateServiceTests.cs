@@ -130,6 +130,22 @@ namespace ZalriLor.Tests
         }
 
         [Fact]
+        public void FirmwareIsDownloadedAndCheckedBeforeFlashing()
+        {
+            BootLoader.BootloaderClass bootloader = new BootLoader.BootloaderClass();
+            List<string> messages = new List<string>();
+            bootloader.DelegateFormEvent += (type, title, device, path) => messages.Add(type + " " + path);
+            string name = "\\fw" + Guid.NewGuid().ToString("N") + ".cyacd";
+            string md5 = BitConverter.ToString(MD5.Create().ComputeHash(server.Content)).Replace("-", "").ToLowerInvariant();
+            bootloader.m_GetUpdateThread(server.FilePath, name, md5);
+            Assert.Equal(new[] { "3 " + bootloader.PathFile }, messages);
+            Assert.Equal(server.Content, File.ReadAllBytes(bootloader.PathFile));
+            bootloader.m_GetUpdateThread(server.FilePath, name, "other");
+            Assert.Single(messages);
+            Assert.False(File.Exists(bootloader.PathFile));
+        }
+
+        [Fact]
         public void AWrongPathOrARefusedLoginLeavesMd5Empty()
         {
             string md5 = "old";
