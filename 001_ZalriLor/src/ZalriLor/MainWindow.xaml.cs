@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using UserControlEx;
+using ZalriLor.Update;
 
 namespace ZalriLor
 {
@@ -45,6 +46,7 @@ namespace ZalriLor
         public event SwitchProfile SwitchProfile_Event;
 
         private int onboardIndex;
+        private UpdateMain updateMain;
 
         public MainWindow()
         {
@@ -74,6 +76,7 @@ namespace ZalriLor
                 if (!_MouseHid.myDeviceDetectedMouse && FindMouse())
                 {
                     SwitchTo(CurMouseProfileIndex);
+                    updateMain?.ShowFirmwareVersion();
                 }
             }));
 
@@ -127,6 +130,22 @@ namespace ZalriLor
             {
                 CurrentEntity.moreSpeed[0] = (byte)mCurProfData.PreSpeed;
             }
+        }
+
+        /// <summary>
+        /// The update window is made once the main window is shown (it is its Owner), and the
+        /// start-up update check begins.
+        /// </summary>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            updateMain = new UpdateMain { Owner = this };
+            updateMain.StartUpCheck();
+        }
+
+        private void btn_Update_Click(object sender, RoutedEventArgs e)
+        {
+            updateMain.Show();
+            updateMain.Activate();
         }
 
         private bool FindMouse()

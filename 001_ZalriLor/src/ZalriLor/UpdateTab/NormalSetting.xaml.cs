@@ -62,7 +62,6 @@ namespace ZalriLor.UpdateTab
             if (WritReg.OpenSubKey(@"Software\ZalriLor\ZalriLor Driver\Settings") == null)
             {
                 WritReg.CreateSubKey(@"Software\ZalriLor\ZalriLor Driver\Settings");
-                WritReg.CreateSubKey("Start");
             }
 
             // Reopened writable, because SetValue on a read-only key throws.
