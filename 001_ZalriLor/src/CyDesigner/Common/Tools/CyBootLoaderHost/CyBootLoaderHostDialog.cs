@@ -721,6 +721,8 @@ namespace CyDesigner.Common.Tools.CyBootLoaderHost
         public void Init(CyDesignerFramework framework)
         {
             this.m_framework = framework;
+            this.PluginInfo = new CyPluginInfo(NAME, m_guid);
+            framework.CommandHandlers[ToolsBootloader] = BootloaderClicked;
         }
 
         public void PostPluginsLoadedInit()
