@@ -408,23 +408,23 @@ namespace CyDesigner.Common.Transport
         }
     }
 
-    public class CyTransportPlugin : ICyPlugin
+    public class CyTransportPlugin : CyBasePlugin
     {
-        public CyPluginInfo PluginInfo { get; } = new CyPluginInfo("Transport", new Guid("0d1a31c4-6a4e-4b8e-9b1e-3e2f61c0a001"));
+        private static readonly Guid guid = new Guid("0d1a31c4-6a4e-4b8e-9b1e-3e2f61c0a001");
+
+        public CyTransportPlugin()
+        {
+            PluginInfo = new CyPluginInfo("Transport", guid);
+        }
+
         public CyTransportMgr TransportManager { get; } = new CyTransportMgr();
 
         public static CyTransportPlugin GetAppPlugin()
         {
             CyApp app = CyApp.GetCurrentApp();
             object plugin = null;
-            return app != null && app.DataRepository.TryGetValue(new Guid("0d1a31c4-6a4e-4b8e-9b1e-3e2f61c0a001").ToString(), out plugin)
-                ? (CyTransportPlugin)plugin : null;
+            return app != null && app.DataRepository.TryGetValue(guid.ToString(), out plugin) ? (CyTransportPlugin)plugin : null;
         }
-
-        public void Init(CyDesignerFramework framework) { }
-        public void PostPluginsLoadedInit() { }
-        public CyClosingResult Closing() { return CyClosingResult.ClosingOk; }
-        public void Closed() { }
     }
 
     /// <summary>A transport plug-in: adds its channel manager to the transport plug-in's.</summary>
