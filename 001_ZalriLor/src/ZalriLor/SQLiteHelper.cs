@@ -23,19 +23,17 @@ namespace ZalriLor
         {
             string path = Settings.Default.DatabasePath;
             SQLiteConnection conn = new SQLiteConnection("Data Source=" + path + ";Version=3;BusyTimeout=5000");
-            if (createdPath != path)
+            bool isNew = createdPath != path && !File.Exists(path);
+            if (isNew)
             {
-                bool isNew = !File.Exists(path);
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
-                conn.Open();
-                if (isNew)
-                {
-                    Create(conn);
-                }
-                createdPath = path;
-                return conn;
             }
             conn.Open();
+            if (isNew)
+            {
+                Create(conn);
+            }
+            createdPath = path;
             return conn;
         }
 
@@ -82,22 +80,32 @@ namespace ZalriLor
             return cmd;
         }
 
-        public static DataTable ExecuteDataTable(string sql, SQLiteParameter[] ps)
+        /// <summary>One statement on its own connection, one call at a time.</summary>
+        private static T Run<T>(string sql, SQLiteParameter[] ps, Func<SQLiteCommand, T> work)
         {
             lock (gate)
             {
                 using (SQLiteConnection conn = Open())
                 using (SQLiteCommand cmd = Command(sql, ps, conn))
                 {
-                    DataTable dt = new DataTable();
-                    using (SQLiteDataReader reader = cmd.ExecuteReader())
-                    {
-                        dt.Load(reader);
-                    }
+                    T result = work(cmd);
                     cmd.Parameters.Clear();
-                    return dt;
+                    return result;
                 }
             }
+        }
+
+        public static DataTable ExecuteDataTable(string sql, SQLiteParameter[] ps)
+        {
+            return Run(sql, ps, cmd =>
+            {
+                DataTable dt = new DataTable();
+                using (SQLiteDataReader reader = cmd.ExecuteReader())
+                {
+                    dt.Load(reader);
+                }
+                return dt;
+            });
         }
 
         /// <summary>
@@ -105,16 +113,7 @@ namespace ZalriLor
         /// </summary>
         public static bool UpdateData(string sql, params SQLiteParameter[] ps)
         {
-            lock (gate)
-            {
-                using (SQLiteConnection conn = Open())
-                using (SQLiteCommand cmd = Command(sql, ps, conn))
-                {
-                    int rows = cmd.ExecuteNonQuery();
-                    cmd.Parameters.Clear();
-                    return rows > 0;
-                }
-            }
+            return Run(sql, ps, cmd => cmd.ExecuteNonQuery() > 0);
         }
     }
 }
