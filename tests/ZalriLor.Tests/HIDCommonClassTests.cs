@@ -33,9 +33,19 @@ namespace ZalriLor.Tests
             return item;
         }
 
+        // The system's own mouse collection of the same mouse: listed first, no 65-byte reports.
+        class MouseCollection : SimulatedMouse
+        {
+            public MouseCollection(SimulatedMouseList list) : base(list, 0x0999) { }
+            public override int GetMaxOutputReportLength() { return 0; }
+        }
+
         [Fact]
         public void FindsTheMouseAndReadsItsVersion()
         {
+            list.Remove(mouse);
+            new MouseCollection(list);
+            list.Add(mouse);
             Assert.True(hid.ExitfindMyDevice(0x1A81, 0x2803, HIDCommonClass.Devices.Mouse));
             Assert.True(hid.myDeviceDetectedMouse);
             Assert.Equal(0x1A81, (ushort)hid.MyHid.DeviceAttributes.VendorID);

@@ -52,6 +52,7 @@ namespace ZalriLor.Tests
         [Fact]
         public void LastValueKeepsTheChosenProfile()
         {
+            Assert.Equal(1L, SynProfile_Manage.SelectLastValue().Rows[0]["LastProfileType"]);
             Assert.True(SynProfile_Manage.UpdateLastValue(1, 0, 3, 99));
             DataRow row = SynProfile_Manage.SelectLastValue().Rows[0];
             Assert.Equal(0L, row["LastProfileType"]);

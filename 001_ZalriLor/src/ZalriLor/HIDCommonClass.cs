@@ -64,7 +64,7 @@ namespace ZalriLor
             {
                 DeviceSource = DeviceList.Local;
             }
-            HidDevice device = DeviceSource.GetHidDevices(vid, pid, null, null).FirstOrDefault();
+            HidDevice device = DeviceSource.GetHidDevices(vid, pid, null, null).FirstOrDefault(d => d.GetMaxOutputReportLength() == 65);
             HidStream opened;
             if (device == null || !device.TryOpen(out opened))
             {

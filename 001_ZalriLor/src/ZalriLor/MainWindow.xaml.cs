@@ -56,6 +56,10 @@ namespace ZalriLor
                 IsSwitching = true;
                 mCurProfData.Load(MProfile_Entity[CurMouseProfileIndex]);
                 IsSwitching = false;
+                if (mCurProfStatus == CurProfileStatus.Local)
+                {
+                    IsNeedSave = true;
+                }
             };
             mCurProfData.PropertyChanged += MCurProfData_PropertyChanged;
             myMouseLight_1.SaveProfile_event += () =>

@@ -43,7 +43,8 @@ namespace ZalriLor
         public int Dpi_num { get { return dpi_num; } set { Set(ref dpi_num, value); } }
         /// <summary>The level count 1..5.</summary>
         public int Dpi_max { get { return dpi_max; } set { Set(ref dpi_max, value); } }
-        public int Dpi_Default { get { return dpi_Default; } set { Set(ref dpi_Default, value); } }
+        /// <summary>The default level 0..4; the page's radios follow it.</summary>
+        public int Dpi_Default { get { return dpi_Default; } set { Set(ref dpi_Default, value); SetDefineDpiEvent?.Invoke(value); } }
         public int PreSpeed { get { return preSpeed; } set { Set(ref preSpeed, value); } }
         public int Report { get { return report; } set { Set(ref report, value); } }
         public int Dpi_Cur_X { get { return dpi_Cur_X; } set { Set(ref dpi_Cur_X, value); } }
@@ -271,7 +272,6 @@ namespace ZalriLor
                 UpdateDpiUIEvent?.Invoke(level, IsEnableY(level));
             }
             SetGrade_NEvent?.Invoke(Dpi_num);
-            SetDefineDpiEvent?.Invoke(Dpi_Default);
             SetReportEvent?.Invoke(Report);
             int mode = LightType - 1000;
             if (mode > 0)
