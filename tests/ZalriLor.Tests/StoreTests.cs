@@ -40,6 +40,11 @@ namespace ZalriLor.Tests
             Assert.True(MacroManage.IsExits("宏命令2"));
             Assert.True(MacroManage.SaveForDb(2, "rd_DefineDelay", 80));
             Assert.False(MacroManage.SaveForDb(9, "rd_DefineDelay", 80));
+            // An upload names the row of its id, new or not; SaveForDb then finds it.
+            Assert.True(MacroManage.SaveName(9, "宏命令9"));
+            Assert.True(MacroManage.SaveName(9, "fire"));
+            Assert.Equal("fire", MacroManage.GetMarcoName(9));
+            Assert.True(MacroManage.SaveForDb(9, "rd_DefineDelay", 80));
             Assert.Equal(80L, MacroManage.GetMarcoNames().Rows.Cast<DataRow>().Single(r => r["name"].ToString() == "宏命令2")["delayTime"]);
             int mId = 0;
             Assert.True(MacroManage.DeleteMarco("宏命令1", ref mId));

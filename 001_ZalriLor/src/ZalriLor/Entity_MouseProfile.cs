@@ -63,8 +63,10 @@ namespace ZalriLor
         /// <summary>[0] the pointer speed 1..10.</summary>
         public byte[] moreSpeed = { 6 };
 
-        /// <summary>[0] the idle-off byte (ConventKeys.Calcbyte).</summary>
-        public byte[] closeLight_mode = { 0 };
+        /// <summary>[0] the idle-off byte (ConventKeys.Calcbyte): 5 minutes, off.</summary>
+        public byte[] closeLight_mode = { 5 };
+        /// <summary>[0] the brightness 0..255.</summary>
+        public byte[] lightValue = { 204 };
         /// <summary>Seven zones of a 12-byte light block; static red by default.</summary>
         public byte[] LightData = DefaultLight();
 
@@ -147,8 +149,8 @@ namespace ZalriLor
 
         /// <summary>
         /// The profile as the mouse takes it (CommandManager.SetLocalProfile): the name, the eight
-        /// button codes, the DPI block, the report rate, the pointer speed, the idle-off byte and
-        /// the light data.
+        /// button codes, the DPI block, the report rate, the pointer speed, the idle-off byte, the
+        /// brightness and the light data.
         /// </summary>
         public byte[] getData()
         {
@@ -169,6 +171,7 @@ namespace ZalriLor
             data.Add(gears_N_Report[0]);
             data.Add(moreSpeed[0]);
             data.Add(closeLight_mode[0]);
+            data.Add(lightValue[0]);
             data.AddRange(LightData);
             return data.ToArray();
         }

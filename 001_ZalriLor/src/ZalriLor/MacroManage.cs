@@ -89,6 +89,18 @@ namespace ZalriLor
         }
 
         /// <summary>
+        /// Makes the row of this id hold this name (the ids come from the mouse's macro list), so
+        /// GetMarcoName finds it.
+        /// </summary>
+        public static bool SaveName(int mId, string marcoName)
+        {
+            SQLiteParameter[] paras = { new SQLiteParameter("@macroId", DbType.Int32), new SQLiteParameter("@Name", DbType.String) };
+            paras[0].Value = mId;
+            paras[1].Value = marcoName;
+            return SQLiteHelper.UpdateData(@"insert into MacroidInfo(macroid,name) values(@macroId,@Name) on conflict(macroid) do update set name=@Name", paras);
+        }
+
+        /// <summary>
         /// 创建宏命令ID
         /// </summary>
         public static bool CreateMarcoId(string marcoName,ref byte id,string checkedname, int delayTime)

@@ -113,7 +113,7 @@ namespace ZalriLor
 
         /// <summary>
         /// Keeps the profile's Y-enable flags, level count, active level and pointer speed in step
-        /// with the performance page.
+        /// with the performance page, and its brightness with the lighting page.
         /// </summary>
         private void MCurProfData_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
@@ -133,6 +133,10 @@ namespace ZalriLor
             else if (e.PropertyName == "PreSpeed")
             {
                 CurrentEntity.moreSpeed[0] = (byte)mCurProfData.PreSpeed;
+            }
+            else if (e.PropertyName == "LightValue")
+            {
+                CurrentEntity.lightValue[0] = (byte)mCurProfData.LightValue;
             }
         }
 

@@ -264,6 +264,7 @@ namespace ZalriLor
 
             IsDelayLight = (profile.closeLight_mode[0] & 0x80) != 0;
             MinutesClose = profile.closeLight_mode[0] & 0x7F;
+            LightValue = profile.lightValue[0];
             LoadLight(profile.LightData);
 
             SetGradeMax_Event?.Invoke(Dpi_max);

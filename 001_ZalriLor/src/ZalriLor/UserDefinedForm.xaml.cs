@@ -320,6 +320,8 @@ namespace ZalriLor
         private void LIKE_textBox_LostFocus(object sender, RoutedEventArgs e)
         {
             this.txt_HotkeyName.PreviewMouseDown += this.LIKE_textBox_PreviewMouseDown;
+            cmb_MarcoList.listbox.SelectionChanged -= this.cmb_MarcoName_SelectionChanged;
+            cmb_MarcoList.listbox.SelectionChanged += this.cmb_MarcoName_SelectionChanged;
         }
 
         #region textbox代码
@@ -2434,8 +2436,9 @@ namespace ZalriLor
 
             this.MacroCmdSave.Add(PackBuf);
 
-            // The delay type is also saved locally by its radio name under the macro id, together
-            // with the delay.
+            // The name, and the delay type by its radio name together with the delay, are also
+            // saved locally under the macro id.
+            MacroManage.SaveName(this.MacroNameItem.MacroID, this.MacroNameItem.MacroName);
             MacroManage.SaveForDb(this.MacroNameItem.MacroID, getCheckedName(), Convert.ToInt32(this.txt_delaySec.Text));
         }
 

@@ -49,7 +49,7 @@ namespace ZalriLor.Update
             switch (type)
             {
                 case 3:
-                    txtTitle.Text = title + " V" + info.FileUpVer + "，点击更新开始。";
+                    txtTitle.Text = title + " V" + UpdateTab.DeviceSetting.ConventVer(Convert.ToInt16(info.FileUpVer).ToString("X2")) + "，点击更新开始。";
                     btnUpdate.IsEnabled = true;
                     break;
                 case 0:

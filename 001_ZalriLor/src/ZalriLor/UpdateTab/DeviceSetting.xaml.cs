@@ -122,7 +122,7 @@ namespace ZalriLor.UpdateTab
             }
         }
 
-        public string ConventVer(string OldVer)
+        public static string ConventVer(string OldVer)
         {
             string Ver=string.Empty;
             if (!string.IsNullOrEmpty(OldVer))
