@@ -1,9 +1,11 @@
 // Stand-in for the mouse (a device): a HidSharp device list holding one simulated HID mouse.
-// It records every output report and answers as the mouse does: it acknowledges each report
-// ([1] the command, [2] 1), keeps the macros uploaded with FE/FD, lists them on FA, returns a
-// body on FC and deletes on FB, reassembles multi-packet light and profile data, and on 0x11
-// leaves the device list and becomes the bootloader target (SimulatedBootloaderTarget). Send() lets a caller raise an
-// input report of its own, as a button press or a calibration reply would.
+// It records every output report and answers as the mouse does, on every open stream: it
+// acknowledges each report ([1] the command, [2] 1), keeps the macros uploaded with FE/FD, lists
+// them on FA, returns a body on FC and deletes on FB, reassembles multi-packet light and profile
+// data, runs the calibration wizard of 0x0C (echoed as 0x0F; start after enter answers 0x10 with
+// 0x81 and then 0x82, start without enter 0x84; quit leaves the wizard), and on 0x11 ends every
+// stream, leaves the device list and becomes the bootloader target (SimulatedBootloaderTarget).
+// Send() lets a caller raise an input report of its own, as a button press would.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -42,7 +44,8 @@ namespace Stubs
         public const int VendorId = 0x1A81, ProductId = 0x2803;
         private readonly SimulatedMouseList list;
         private readonly int release;
-        private SimulatedMouseStream stream;
+        private readonly List<SimulatedMouseStream> streams = new List<SimulatedMouseStream>();
+        private bool calibrating;
 
         /// <summary>Every output report written, in order.</summary>
         public readonly List<byte[]> Reports = new List<byte[]>();
@@ -84,17 +87,22 @@ namespace Stubs
 
         protected override DeviceStream OpenDeviceDirectly(OpenConfiguration openConfig)
         {
-            stream = new SimulatedMouseStream(this);
+            SimulatedMouseStream stream = new SimulatedMouseStream(this);
+            lock (streams) streams.Add(stream);
             return stream;
         }
 
-        /// <summary>Queues an input report of the mouse's own.</summary>
+        internal void Closed(SimulatedMouseStream stream)
+        {
+            lock (streams) streams.Remove(stream);
+        }
+
+        /// <summary>Queues an input report of the mouse's own on every open stream.</summary>
         public void Send(params byte[] report)
         {
             byte[] full = new byte[65];
             Array.Copy(report, full, Math.Min(65, report.Length));
-            SimulatedMouseStream s = stream;
-            if (s != null) s.Input.Add(full);
+            lock (streams) foreach (SimulatedMouseStream s in streams) s.Input.Add(full);
         }
 
         internal void Receive(byte[] report)
@@ -105,9 +113,11 @@ namespace Stubs
             {
                 case 0x11:
                     list.Remove(this);
-                    SimulatedMouseStream s = stream;
-                    stream = null;
-                    if (s != null) s.Input.CompleteAdding();
+                    lock (streams)
+                    {
+                        foreach (SimulatedMouseStream s in streams) s.Input.CompleteAdding();
+                        streams.Clear();
+                    }
                     SimulatedBootloaderTarget.Attach(new SimulatedBootloaderTarget(FlashFile));
                     return;
                 case 0xFE:
@@ -147,7 +157,12 @@ namespace Stubs
                     }
                     break;
                 case 0x0C:
+                    // [2] the step: 0 enter, 1 start, 2 pause, 3 quit, 4 confirm.
                     Send(0, 0x0F, report[2]);
+                    if (report[2] == 0) calibrating = true;
+                    else if (report[2] == 3) calibrating = false;
+                    else if (report[2] == 1 && calibrating) { Send(0, 0x10, 0x81); Send(0, 0x10, 0x82); }
+                    else if (report[2] == 1) Send(0, 0x10, 0x84);
                     break;
             }
             Send(0, cmd, 1);
@@ -218,6 +233,7 @@ namespace Stubs
 
         protected override void Dispose(bool disposing)
         {
+            mouse.Closed(this);
             Input.CompleteAdding();
             base.Dispose(disposing);
         }

@@ -157,10 +157,10 @@ namespace ZalriLor.Tests
             hid.DeviceRemoved_Event += () => removed.Add(true);
             mouse.Send(0, CommandManager.CMD_DPI_LEVEL, 3);
             Assert.Equal(3, Next(levels));
-            CommandManager.SetHeightCmd(hid, 0x04);
-            Assert.Equal(0x04, Next(messages));
-            mouse.Send(0, CommandManager.CMD_CALIBRATION_DATA, 0x82);
-            Assert.Equal(0x82, Next(results));
+            CommandManager.SetHeightCmd(hid, 0x00);
+            CommandManager.SetHeightCmd(hid, 0x01);
+            Assert.Equal(new byte[] { 0x00, 0x01 }, new[] { Next(messages), Next(messages) });
+            Assert.Equal(new byte[] { 0x81, 0x82 }, new[] { Next(results), Next(results) });
             hid.SendToDevice64(new byte[] { 0, 0x11 });
             Assert.True(Next(removed));
             Assert.False(hid.myDeviceDetectedMouse);
