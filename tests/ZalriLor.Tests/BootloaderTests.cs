@@ -58,9 +58,11 @@ namespace ZalriLor.Tests
             start.EnvironmentVariables["ZALRILOR_BOOTLOADER_FLASH"] = Flash;
             using (Process p = Process.Start(start))
             {
-                string output = p.StandardOutput.ReadToEnd();
-                Assert.True(p.WaitForExit(60000));
-                return output;
+                System.Threading.Tasks.Task<string> output = p.StandardOutput.ReadToEndAsync();
+                bool exited = p.WaitForExit(60000);
+                if (!exited) p.Kill();
+                Assert.True(exited);
+                return output.Result;
             }
         }
 
@@ -83,6 +85,7 @@ namespace ZalriLor.Tests
             WriteCyacd(Cyacd, 1);
             string changed = Run(Target("-verify"));
             Assert.DoesNotContain("33% complete", changed);
+            Assert.Contains("verify failed: error 0x", changed);
 
             Assert.Contains("100% complete", Run(Target("-erase")));
             Assert.Empty(File.ReadAllLines(Flash));
@@ -103,6 +106,7 @@ namespace ZalriLor.Tests
             Assert.Contains("No command line argument to set cyacd file", Run("-setPort", "x", "-program"));
             File.Copy(Cyacd, Path.Combine(Folder, "fw.CYACD"));
             Assert.Contains("Invalid cyacd File", Run("-cyacd", "fw.CYACD", "-setPort", "usb bootloader", "-setProtocol", "CY_BTLDR_HOST_USB", "-program"));
+            Assert.Contains("none.cyacd", Run("-cyacd", "none.cyacd", "-setPort", "usb bootloader", "-setProtocol", "CY_BTLDR_HOST_USB", "-program"));
             Assert.Contains("Channel: COM9 not found", Run("-cyacd", "fw.cyacd", "-setPort", "COM9", "-setProtocol", "CY_BTLDR_HOST_USB", "-program"));
             Assert.Contains("FOO is not a valid protocol", Run(Target("-program", "FOO")));
             Assert.Contains("Invalid app number: 3. Value must be either 1 or 2.", Run(Target("-program").Concat(new[] { "-setActiveApp", "3" }).ToArray()));
@@ -154,6 +158,18 @@ namespace ZalriLor.Tests
             bootloader.InitCyBootloaderTabel();
             Assert.Equal(new[] { 1 }, messages);
             Assert.False(bootloader.IsBootLoaderMode);
+        }
+
+        [Fact]
+        public void FailuresAreReported()
+        {
+            BootloaderClass bootloader = Bootloader();
+            bootloader.PathFile = Cyacd;
+            bootloader.ExecuteOperation(CyBootloadAction.PROGRAM);
+            Assert.Equal(new[] { 4 }, messages);
+            bootloader.PathFile = Path.Combine(Folder, "none.cyacd");
+            bootloader.ExecuteOperation(CyBootloadAction.PROGRAM);
+            Assert.Equal(new[] { 4, 4 }, messages);
         }
 
         [Fact]

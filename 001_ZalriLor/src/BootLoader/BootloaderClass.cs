@@ -88,7 +88,8 @@ namespace BootLoader
         /// <param name="Cmd"> 0：表示检测到Bootloader
         /// 1：未检测到BootLoader
         /// 2：表示更新完成
-        /// 3：表示检测到新版升级固件</param>
+        /// 3：表示检测到新版升级固件
+        /// 4：表示更新失败</param>
         /// <param name="title"></param>
         /// <param name="Device"></param>
         /// <param name="Path"></param>
@@ -131,6 +132,8 @@ namespace BootLoader
                     }
                     catch (Exception EX)
                     {
+                        IsBootLoaderMode = false;
+                        Message(1, "未检测到Bootloader", "", "");
                     }
                 }
                 else
@@ -252,14 +255,20 @@ namespace BootLoader
                 CyErr err = securityKeyResult.Error;
                 byte scrt = (byte)0;
                 CyBootloaderHostController cyBootloaderUpdater = new CyBootloaderHostController(m_transportHandler, PathFile, securityKeyResult.Value, scrt, LogEvent, ActionFinished, ProgressUpdate);
+                m_error = null;
                 if (cyBootloaderUpdater.ValidateSettings().IsOk)
                 {
                     cyBootloaderUpdater.ExecuteOperation(action);
+                }
+                else
+                {
+                    Message(4, "更新失败", "", "");
                 }
 
             }
             catch (Exception EX)
             {
+                Message(4, "更新失败：" + EX.Message, "", "");
             }
 
         }
@@ -319,12 +328,18 @@ namespace BootLoader
         #endregion
 
         #region 更新Bootloader
+        // The controller logs only failures, so a logged message marks the operation failed.
+        string m_error;
         void LogEvent(string message)
         {
+            m_error = message;
         }
         void ActionFinished()
         {
-            Message(2, "更新完成", "", "");
+            if (m_error == null)
+                Message(2, "更新完成", "", "");
+            else
+                Message(4, "更新失败：" + m_error, "", "");
         }
         void ProgressUpdate(int percent)
         {

@@ -43,7 +43,7 @@ namespace ZalriLor.Update
             new Thread(() => myBootloader.m_GetUpdateThread(info.FilePath, "\\" + info.FileName, info.FileMD5)) { IsBackground = true }.Start();
         }
 
-        /// <summary>0 bootloader found, 1 none, 2 finished, 3 firmware downloaded and checked.</summary>
+        /// <summary>0 bootloader found, 1 none, 2 finished, 3 firmware downloaded and checked, 4 failed.</summary>
         private void OnMessage(int type, string title)
         {
             switch (type)
@@ -67,6 +67,10 @@ namespace ZalriLor.Update
                     done = true;
                     txtTitle.Text = title;
                     btnClose.Content = "完成";
+                    btnClose.IsEnabled = true;
+                    break;
+                case 4:
+                    txtTitle.Text = title;
                     btnClose.IsEnabled = true;
                     break;
             }

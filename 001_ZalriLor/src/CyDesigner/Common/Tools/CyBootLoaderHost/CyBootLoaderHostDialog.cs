@@ -315,11 +315,11 @@ namespace CyDesigner.Common.Tools.CyBootLoaderHost
                             }
                         }
                     }
-                    if (success)
+                    if (success && error.IsOk)
                     {
                         error = port.AcquireChannel();
                     }
-                    else
+                    else if (!success)
                     {
                         error = new CyErr(String.Format("Channel: {0} not found", portName));
                     }
@@ -526,10 +526,12 @@ namespace CyDesigner.Common.Tools.CyBootLoaderHost
                 m_progressBarStepSize = 100.0/numberOfLines;
                 m_progressBarProgress = 0.0f;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // On a read failure the method returns without starting the thread or calling the
-                // completion callback.
+                // On a read failure the error is logged and the completion callback is called
+                // without starting the thread.
+                m_logEvent(ex.Message);
+                m_actionComplete();
                 return;
             }
 
@@ -551,7 +553,11 @@ namespace CyDesigner.Common.Tools.CyBootLoaderHost
             Action<Int32> actionFinished = new Action<Int32>(
                 (err) =>
                 {
-                    // The result code is ignored, so completion is signalled whatever the outcome.
+                    // A failing result code is logged before completion is signalled.
+                    if (err != 0)
+                    {
+                        this.m_logEvent(String.Format("{0} failed: error 0x{1:X}", option, err));
+                    }
                     this.m_actionComplete();
                 });
 
@@ -581,7 +587,7 @@ namespace CyDesigner.Common.Tools.CyBootLoaderHost
         }
 
         /// <summary>
-        /// An exception from a bootload call skips ActionFinished and is discarded.
+        /// An exception from a bootload call is logged and completion is signalled.
         /// </summary>
         private void ThreadExecute(object data)
         {
@@ -607,9 +613,11 @@ namespace CyDesigner.Common.Tools.CyBootLoaderHost
                     bootloadData.ActionFinished(retValue);
                 }
             }
-            // ReSharper disable EmptyGeneralCatchClause
-            catch (Exception) { }
-            // ReSharper restore EmptyGeneralCatchClause
+            catch (Exception ex)
+            {
+                m_logEvent(ex.Message);
+                m_actionComplete();
+            }
         }
 
         /// <summary>
