@@ -62,6 +62,9 @@ namespace ZalriLor.Tests
             doc.Load(path);
             Assert.Contains("mouse", doc.DocumentElement.InnerText);
             Assert.Contains(Environment.UserName, doc.DocumentElement.InnerText);
+            string ss = "urn:schemas-microsoft-com:office:spreadsheet";
+            Assert.Equal("Sheet", ((XmlElement)doc.GetElementsByTagName("Worksheet", ss)[0]).GetAttribute("Name", ss));
+            Assert.Equal("mouse", doc.GetElementsByTagName("Data", ss)[1].InnerText);
             Assert.False(LogManager.OutputToExcel(null, path));
         }
 
@@ -69,6 +72,8 @@ namespace ZalriLor.Tests
         public void MacroIdFileCreateLookUpListDelete()
         {
             byte id = 0;
+            Assert.Equal(0, UCXML.GetMarcoId("one"));
+            Assert.False(UCXML.IsExits("one"));
             Assert.True(UCXML.CreateMarcoId("one", ref id));
             Assert.Equal(1, id);
             Assert.True(UCXML.CreateMarcoId("two", ref id));
@@ -85,6 +90,10 @@ namespace ZalriLor.Tests
             Assert.True(UCXML.CreateMarcoId("three", ref id));
             Assert.Equal(1, id);
             Assert.Equal(4, UCXML.AlloId(new List<int> { 1, 2, 3 }));
+            Assert.True(UCXML.DeleteMarco("two", ref mId));
+            Assert.True(UCXML.DeleteMarco("three", ref mId));
+            Assert.False(UCXML.IsExits("three"));
+            Assert.Equal(0, UCXML.GetMarcoId("three"));
         }
 
         [Fact]

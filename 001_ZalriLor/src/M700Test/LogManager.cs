@@ -34,9 +34,9 @@ namespace M700Test
         //本地使用
         public static bool OutputToExcel(DataTable dt, string path)
         {
-            string xmlns, xmlns2 = "hello";
-            DateTime date_t = DateTime.Now;
-            xmlns = date_t.ToString("yyyyMMdd");
+            // The spreadsheet and excel namespaces of the template's ss: and x: prefixes.
+            string xmlns, xmlns2 = "urn:schemas-microsoft-com:office:excel";
+            xmlns = "urn:schemas-microsoft-com:office:spreadsheet";
             bool blSuccess = false;
 
 
@@ -129,9 +129,8 @@ namespace M700Test
                         xWorksheet.AppendChild(elRow);
                     }
                     DateTime dt2 = System.DateTime.Now;
-                    // Built from culture-dependent short-date and long-time strings, so the text
-                    // follows the user's locale.
-                    string strRowdt = string.Format("{0}T{1}Z", dt2.ToShortDateString(), dt2.ToLongTimeString());
+                    // The stamp is in UTC and ISO form, whatever the user's locale.
+                    string strRowdt = dt2.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", System.Globalization.CultureInfo.InvariantCulture);
                     foreach (XmlNode xn in elDocumentProperties.ChildNodes)
                     {
                         if (xn.Name == "Author" || xn.Name == "LastAuthor")

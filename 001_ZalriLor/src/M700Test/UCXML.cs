@@ -23,7 +23,8 @@ namespace M700Test
         static string macroIdXmlName = "MarcoIdInfo.xml";
         static string NameInfo = "NameInfo.xml";
         /// <summary>
-        /// Returns the number stored for the name, or 0 when no row matches. The loop does not stop
+        /// Returns the number stored for the name, or 0 when no row matches or the file holds no
+        /// table. The loop does not stop
         /// at a match, so with duplicate names the last row wins. Stored numbers must fit in a
         /// byte, because Convert.ToByte throws above 255.
         /// </summary>
@@ -36,6 +37,10 @@ namespace M700Test
             {
                  mDataSet.ReadXml(path);
 
+            }
+            if (mDataSet.Tables.Count == 0)
+            {
+                return id;
             }
             for(int i=0 ; i<mDataSet.Tables[0].Rows.Count;i++)
             {
@@ -101,7 +106,7 @@ namespace M700Test
                 }
                 for(int i=0 ; i<mDataSet.Tables[0].Rows.Count;i++)
                 {
-                    if(marcoName ==mDataSet.Tables[0].Rows[i]["name"].ToString())
+                    if(marcoName.Trim() ==mDataSet.Tables[0].Rows[i]["name"].ToString())
                     {
                         // 已存在
                         return false;
@@ -131,7 +136,10 @@ namespace M700Test
 
                 if((mDataSet.Tables.Count > 0) && (mDataSet.Tables[0].Rows.Count > 0))
                 {
-                    SaveDSetForPath(mDataSet, path);
+                    if (!SaveDSetForPath(mDataSet, path))
+                    {
+                        return false;
+                    }
                 }
                 return true;
 
@@ -150,6 +158,10 @@ namespace M700Test
                 {
                      mDataSet.ReadXml(path);
 
+                }
+                if (mDataSet.Tables.Count == 0)
+                {
+                    return false;
                 }
                 for(int i=0 ; i<mDataSet.Tables[0].Rows.Count;i++)
                 {
@@ -186,9 +198,13 @@ namespace M700Test
                     }
                  
                 }
-                 if((mDataSet.Tables.Count > 0) && (mDataSet.Tables[0].Rows.Count > 0))
+                // Saved with no rows too, so deleting the last entry empties the file.
+                 if(mDataSet.Tables.Count > 0)
                 {
-                    SaveDSetForPath(mDataSet, path);
+                    if (!SaveDSetForPath(mDataSet, path))
+                    {
+                        return false;
+                    }
                 }
                 return true;
             }
@@ -253,15 +269,17 @@ namespace M700Test
                     {
                         // Truncate empties the existing file so that a shorter document leaves no
                         // tail of the old one.
-                        FileStream fsSpace = new FileStream(strFileName, FileMode.Truncate, FileAccess.Write);
-                        mDataSet.WriteXml(fsSpace);
-                        fsSpace.Close();
+                        using (FileStream fsSpace = new FileStream(strFileName, FileMode.Truncate, FileAccess.Write))
+                        {
+                            mDataSet.WriteXml(fsSpace);
+                        }
                     }
                     else
                     {
-                        FileStream fsSpace = new FileStream(strFileName, FileMode.OpenOrCreate, FileAccess.Write);
-                        mDataSet.WriteXml(fsSpace);
-                        fsSpace.Close();
+                        using (FileStream fsSpace = new FileStream(strFileName, FileMode.OpenOrCreate, FileAccess.Write))
+                        {
+                            mDataSet.WriteXml(fsSpace);
+                        }
                     }
                 }
                 return true;
