@@ -18,7 +18,7 @@ namespace ZalriLor.Tests
         [Fact]
         public void LocalProfileLibrary()
         {
-            Assert.Equal("配置文件1", SynProfile_Manage.CreateProfileName("mine"));
+            Assert.Equal("mine1", SynProfile_Manage.CreateProfileName("mine"));
             int pid = 0;
             Entity_MouseProfile profile = new Entity_MouseProfile();
             profile.setDPI(0, 9, 9);

@@ -319,10 +319,11 @@ namespace ZalriLor
             spObj.mpid = mPid;
             spObj.emp = emp;
 
-            // A new save thread starts only when none exists or the last one is Stopped, Running
-            // or Aborted. In any other state, such as WaitSleepJoin during the worker's 500 ms
-            // sleep, this request starts nothing.
-            if (SavePross == null || SavePross.ThreadState == System.Threading.ThreadState.Stopped || SavePross.ThreadState == System.Threading.ThreadState.Running || SavePross.ThreadState == System.Threading.ThreadState.Aborted)
+            // A new save thread starts when none exists or the last one is Stopped, Running,
+            // Aborted or in WaitSleepJoin, as during the worker's 500 ms sleep. The save thread is
+            // a background thread, so the Background flag is masked off before the comparison.
+            System.Threading.ThreadState saveState = SavePross == null ? System.Threading.ThreadState.Stopped : SavePross.ThreadState & ~System.Threading.ThreadState.Background;
+            if (saveState == System.Threading.ThreadState.Stopped || saveState == System.Threading.ThreadState.Running || saveState == System.Threading.ThreadState.Aborted || saveState == System.Threading.ThreadState.WaitSleepJoin)
             {
                 try
                 {
@@ -350,16 +351,18 @@ namespace ZalriLor
 
 
         /// <summary>
-        /// Runs on the background thread. IsNeedSave is cleared whatever SaveProfileData returns,
-        /// because that method reports failure as false rather than throwing.
+        /// Runs on the background thread. IsNeedSave is cleared only when SaveProfileData returns
+        /// true, because that method reports failure as false rather than throwing.
         /// </summary>
         public static void SaveProfile(Object b)
         {
             SpObjec b1 = (SpObjec)b;
             try
             {
-                SaveProfileData(b1.mpid, b1.emp);
-                MainWindow.IsNeedSave = false;
+                if (SaveProfileData(b1.mpid, b1.emp))
+                {
+                    MainWindow.IsNeedSave = false;
+                }
                 // Keeps the thread alive for 500 ms after the write, which affects the ThreadState
                 // check in SaveProfileThread.
                 Thread.Sleep(500);
@@ -698,11 +701,10 @@ namespace ZalriLor
                     }
                 }
             }
-            // With an empty table the loop never runs, so the result is always "配置文件1", even when
-            // nameStr was given.
+            // With an empty table the loop never runs, so the result is the base name with 1.
             if (dt.Rows.Count == 0)
             {
-                pName = "配置文件" + 1;
+                pName = pName + 1;
             }
             return pName;
         }
@@ -867,10 +869,10 @@ namespace ZalriLor
                           };
                 parameters[0].Value = mID;
                 dt = SQLiteHelper.ExecuteDataTable("select * from Colorpickers where id=@ID", parameters);
-                // Convert.ToByte throws for values above 255, leaving the list empty or partly
-                // filled. With no matching row, Rows[0] throws and the empty list comes back from
-                // the catch.
-                list.Add(Convert.ToByte(dt.Rows[0]["ID"]).ToString());
+                // The ID is read as an int, since ids grow past 255. Convert.ToByte throws for
+                // Start or ColorIndex above 255, leaving the list partly filled. With no matching
+                // row, Rows[0] throws and the empty list comes back from the catch.
+                list.Add(Convert.ToInt32(dt.Rows[0]["ID"]).ToString());
                 list.Add(Convert.ToByte(dt.Rows[0]["Start"]).ToString());
                 list.Add(Convert.ToByte(dt.Rows[0]["ColorIndex"]).ToString());
                 if (dt.Rows.Count > 0)
