@@ -262,14 +262,21 @@ namespace ZalriLor.UpdateTab
 
         /// <summary>
         /// Takes UpdateMain as object so it can serve as a ParameterizedThreadStart target. It
-        /// waits 2 s and makes a single query with no retry.
+        /// waits 2 s and makes a single query with no retry; a failed query counts as no record.
         /// </summary>
         public void AutoUpdateFW(object myUpdateMain)
         {
             this.MyMain = (UpdateMain)myUpdateMain;
             Thread.Sleep(Convert.ToInt16(2000)); //延时2秒钟执行
 
-            UpdateInfo info = myUp.GetMaxRecord(filedatestr, dldfiletype, Top);
+            UpdateInfo info = null;
+            try
+            {
+                info = myUp.GetMaxRecord(filedatestr, dldfiletype, Top);
+            }
+            catch (Exception)
+            {
+            }
             this.Dispatcher.Invoke(new Action(() =>
             {
                 

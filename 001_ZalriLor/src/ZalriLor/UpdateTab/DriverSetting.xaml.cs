@@ -26,6 +26,7 @@ namespace ZalriLor.UpdateTab
 
         string titleNotFind = "请检查设备是否连接到本机，在次点击升级。";
         string titleNotUrl = "请确保，你的网络畅通后在点击升级。";
+        string titleNew = "你正在使用的软件为最新版本。";
 
         public string CopyTitle = " ";
         int dldfiletype = 1;
@@ -82,7 +83,15 @@ namespace ZalriLor.UpdateTab
             while (isSleep || Time > 0)
             {
                 Thread.Sleep(Convert.ToInt16(Delay));
-                info = myUp.GetDriverMaxRecord(filedatestr, dldfiletype, Top);
+                try
+                {
+                    info = myUp.GetDriverMaxRecord(filedatestr, dldfiletype, Top);
+                }
+                catch (Exception)
+                {
+                    // A failed query ends the loop, and the else branch below shows titleNotUrl.
+                    Time = 0;
+                }
                 if (info != null) { isSleep = false; Time = 0; }
 
                 if (info != null)
@@ -97,6 +106,7 @@ namespace ZalriLor.UpdateTab
                         }
                         else
                         {
+                            txtDriverVerNew.Text = titleNew;
                             txtDriverVerNew.Visibility = Visibility.Visible;
                         }
 
@@ -126,14 +136,21 @@ namespace ZalriLor.UpdateTab
 
         /// <summary>
         /// Checks the driver first, then the firmware. myMain.UpdateFW runs when the driver dialog
-        /// returns false or no newer driver exists. When no record is found, the firmware check
-        /// never starts.
+        /// returns false or no newer driver exists. When no record is found, or the query fails,
+        /// the firmware check never starts.
         /// </summary>
         public void AutoUpdateDriver(object myup)
         {
             this.myMain = (UpdateMain)myup;
             Thread.Sleep(Convert.ToInt16(3000)); //延时3秒钟执行
-            UpdateInfo info = myUp.GetDriverMaxRecord(filedatestr, dldfiletype, Top);
+            UpdateInfo info = null;
+            try
+            {
+                info = myUp.GetDriverMaxRecord(filedatestr, dldfiletype, Top);
+            }
+            catch (Exception)
+            {
+            }
             this.Dispatcher.Invoke(new Action(() =>
             {
                 if (info != null)

@@ -59,10 +59,12 @@ namespace ZalriLor.UpdateTab
         public void WirtRegedit(bool Checked)
         {
             RegistryKey WritReg = Registry.CurrentUser;
-            if (WritReg.OpenSubKey(@"Software\ZalriLor\ZalriLor Driver\Settings") == null)
+            RegistryKey settingsKey = WritReg.OpenSubKey(@"Software\ZalriLor\ZalriLor Driver\Settings");
+            if (settingsKey == null)
             {
-                WritReg.CreateSubKey(@"Software\ZalriLor\ZalriLor Driver\Settings");
+                settingsKey = WritReg.CreateSubKey(@"Software\ZalriLor\ZalriLor Driver\Settings");
             }
+            settingsKey.Close();
 
             // Reopened writable, because SetValue on a read-only key throws.
             WritReg = Registry.CurrentUser.OpenSubKey(@"Software\ZalriLor\ZalriLor Driver\Settings", true);
