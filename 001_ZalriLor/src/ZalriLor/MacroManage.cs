@@ -114,7 +114,7 @@ namespace ZalriLor
                 dt = SQLiteHelper.ExecuteDataTable(@"select * from  MacroidInfo", null);
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    if (marcoName == dt.Rows[i]["name"].ToString())
+                    if (marcoName.Trim() == dt.Rows[i]["name"].ToString())
                     {
                         return false;
                     }

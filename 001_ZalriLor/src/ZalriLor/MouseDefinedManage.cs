@@ -366,9 +366,28 @@ namespace ZalriLor
                 // separately by getModifyData from the name text.
                 switch (key)
                 {
-                    // 0x12 is the code getKeyName writes in decimal as 18, Space.
+                    // 0x12 is the code getKeyName writes in decimal as 18, Space. Esc, Tab, Caps,
+                    // Back, Enter and Apps are its other decimal codes.
                     case 0x12:
                         normalData = (byte)0x2C;
+                        break;
+                    case 13:
+                        normalData = (byte)0x29;
+                        break;
+                    case 3:
+                        normalData = (byte)0x2B;
+                        break;
+                    case 8:
+                        normalData = (byte)0x39;
+                        break;
+                    case 2:
+                        normalData = (byte)0x2A;
+                        break;
+                    case 6:
+                        normalData = (byte)0x28;
+                        break;
+                    case 72:
+                        normalData = (byte)0x65;
                         break;
                     case 0x5A:
                         normalData = (byte)0x3A;

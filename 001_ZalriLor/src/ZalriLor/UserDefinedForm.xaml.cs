@@ -184,6 +184,11 @@ namespace ZalriLor
         private int lastSelectPID = -1;
 
         /// <summary>
+        /// The id of the macro the button is assigned, selected once its name arrives; 0 for none.
+        /// </summary>
+        private int assignedMacroId;
+
+        /// <summary>
         /// Opens the editor for one physical button. buttomName picks the button, and btnData
         /// returns its index: 0 left, 1 right, 2 middle, 3 WhileFront, 4 WhileBehind, 5 SwitchFront
         /// (K4Btn), 6 SwitchBehind (K5Btn), 7 DPI. The mode-set packet and Cancel use that index.
@@ -365,9 +370,10 @@ namespace ZalriLor
                     break;
                 case 0xf2:
                     mCurSettingPage = CurSettingPage.MACRO;
-                    // Selects by macro id. The SelectionChanged handler is only attached later in
-                    // the constructor, so this sends no read request.
+                    // The list is still empty here, so the id is also kept and the macro is
+                    // selected, and its body read, when its name arrives from the device.
                     cmb_MarcoList.listbox.SelectedValue = Convert.ToInt32(mData[1]);
+                    assignedMacroId = mData[1];
                     break;
                 // 0xc7 selects the launch page only when byte 1 is 2, and no radio is checked for
                 // it.
@@ -581,6 +587,10 @@ namespace ZalriLor
                             DelayTime = delays,
                             Litem = new ObservableCollection<LayerItem>()
                         });
+                        if (mid == this.assignedMacroId && this.cmb_MarcoList.listbox.SelectedItem == null)
+                        {
+                            this.cmb_MarcoList.listbox.SelectedValue = mid;
+                        }
                     }));
                 }
             }
@@ -768,7 +778,8 @@ namespace ZalriLor
         /// </summary>
         private void btn_Apply_Click(object sender, RoutedEventArgs e)
         {
-            if (this.cmb_MarcoList.listbox.SelectedValue == null && this.tabControl.SelectedItem == this.MACRO)
+            // A macro is applied only with a macro chosen, items in it and a delay in the box.
+            if ((this.cmb_MarcoList.listbox.SelectedValue == null || ((EmpMarco)this.cmb_MarcoList.listbox.SelectedItem).Litem.Count == 0 || this.txt_delaySec.Text.Length == 0) && this.tabControl.SelectedItem == this.MACRO)
             {
                 MessageBoxs2 message = new MessageBoxs2("宏名称或宏信息不能为空！");
                 message.ShowDialog();
@@ -1014,14 +1025,17 @@ namespace ZalriLor
                             case 0x08://滚轮上
                                 dataHeigh = Convert.ToInt16(MainWindow._MouseHid.myMouseMacroData[index + 2]);
                                 dataLow = Convert.ToInt16(MainWindow._MouseHid.myMouseMacroData[index + 3]);
+                                index += 4;
                                 break;
                             case 0x09://滚轮下
                                 dataHeigh = Convert.ToInt16(MainWindow._MouseHid.myMouseMacroData[index + 2]);
                                 dataLow = Convert.ToInt16(MainWindow._MouseHid.myMouseMacroData[index + 3]);
+                                index += 4;
                                 break;
                             default:
+                                // Padding or an unknown code ends the body and adds no item.
                                 index = MainWindow._MouseHid.myMouseMacroData.Count;
-                                break;
+                                continue;
                         }
 
                         this.Dispatcher.BeginInvoke(new Action(() =>
@@ -1139,7 +1153,7 @@ namespace ZalriLor
                         }
                         // Custom combination: the text is read from txt_Hotkey, and "无" marks that
                         // no key is set.
-                        if (txt_Hotkey.Text.Length > 0 && !hotkeyStr.Contains("无"))
+                        if (txt_Hotkey.Text.Length > 0 && !txt_Hotkey.Text.Contains("无"))
                         {
                             this.hotkeyStr = this.txt_Hotkey.Text;
                             MouseKeyVar[0] = 0xfd;
@@ -2824,7 +2838,9 @@ namespace ZalriLor
             MainWindow._MouseHid.M700AMacroGet_Event -= new HIDCommonClass.M700MacroData(this.DownForFW);
             MainWindow._MouseHid.MacroDataGet_Event -= new HIDCommonClass.MacroData(this.MacroDataListInit);
             MainWindow._MouseHid.M700GetMacNameInfo -= new HIDCommonClass.M700GetMacroNameInfo(_MouseHid_M700GetMacNameInfo);
-
+            ((MainWindow)Application.Current.MainWindow).CloseUseDefined_Event -= MainWindow_CloseUseDefined_Event;
+            // Recording may still be on; its hooks go with the window.
+            this.StopMacroHook();
         }
 
 
@@ -3061,6 +3077,7 @@ namespace ZalriLor
             else if (!isNumberic(e.Text))
             {
                 e.Handled = true;
+                return;
             }
 
             if (this.listBoxMacroList.SelectedIndex != -1)
@@ -3105,7 +3122,11 @@ namespace ZalriLor
             {
                 byte id = 0;
                 string name = MacroManage.CreateName("", this.MarcoNames);
-                this.CreateMarcoId(ref id);
+                if (!this.CreateMarcoId(ref id))
+                {
+                    MessageBox.Show("新建宏失败，达到宏存储上限");
+                    return false;
+                }
 
                 int timeType = this.EmpObjec.TimeType;
                 int timeDelay = this.EmpObjec.DelayTime;
@@ -3189,7 +3210,11 @@ namespace ZalriLor
 
                     byte id = 0;
                     string name = MacroManage.CreateName("", this.MarcoNames);
-                    this.CreateMarcoId(ref id);
+                    if (!this.CreateMarcoId(ref id))
+                    {
+                        MessageBox.Show("新建宏失败，达到宏存储上限");
+                        return false;
+                    }
 
                     int timeType = inputData.TimeType;
                     int timeDelay = inputData.DelayTime;
