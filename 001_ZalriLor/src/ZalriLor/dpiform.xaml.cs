@@ -217,10 +217,6 @@ namespace ZalriLor
             enableYList.Add(MainWindow.mCurProfData.IsEnableY_3);
             enableYList.Add(MainWindow.mCurProfData.IsEnableY_4);
 
-            // The shared Y slider and labels follow the checkbox, which is bound to the active
-            // level only.
-            IsShowYzhou(chk_enableXY.IsChecked == true);
-
             for (int i = 0; i < enableYList.Count; i++)
             {
                 if (enableYList[i])
@@ -299,6 +295,10 @@ namespace ZalriLor
                 }
             }
 
+            // The shared X and Y labels and the Y slider follow the checkbox, which is bound to
+            // the active level only. This comes after the loop, which sets the shared X label for
+            // every level in turn.
+            IsShowYzhou(chk_enableXY.IsChecked == true);
         }
 
         /// <summary>
@@ -1426,11 +1426,11 @@ namespace ZalriLor
             {
                 // Tag is 1..5 in XAML and maps to level index 0..4.
                 int num = Convert.ToInt32(curtxt.Tag);
-                if (curtxt.Text.Length > 0)
+                if (int.TryParse(curtxt.Text, out int typed))
                 {
-                    // The text is clamped to a valid DPI before it is sent. Empty text becomes
-                    // 100, the lowest value.
-                    curtxt.Text = CheckDPINum(Convert.ToInt32(curtxt.Text)).ToString();
+                    // The text is clamped to a valid DPI before it is sent. Empty or pasted
+                    // non-numeric text becomes 100, the lowest value.
+                    curtxt.Text = CheckDPINum(typed).ToString();
                 }
                 else
                 {
@@ -1830,9 +1830,9 @@ namespace ZalriLor
 
                 TextBox curtxt = (TextBox)sender;
 
-                if (curtxt.Text.Length > 0)
+                if (int.TryParse(curtxt.Text, out int typed))
                 {
-                    curtxt.Text = CheckDPINum(Convert.ToInt32(curtxt.Text)).ToString();
+                    curtxt.Text = CheckDPINum(typed).ToString();
                 }
                 else
                 {
