@@ -13,8 +13,8 @@ namespace UserControlEx
     public partial class ComxboEx : UserControl
     {
         /// <summary>
-        /// Static, so one list is shared by every ComxboEx. Each constructor appends six more
-        /// entries to it.
+        /// Static, so one list is shared by every ComxboEx. The first constructor fills it with
+        /// six entries.
         /// </summary>
         public static ObservableCollection<EmpProfile> FwProfileNames = new ObservableCollection<EmpProfile>();
         /// <summary>
@@ -27,8 +27,11 @@ namespace UserControlEx
         public ComxboEx()
         {
             this.InitializeComponent();
-            for (int i = 0; i < 6; i++){
-                FwProfileNames.Add(new EmpProfile() { Name = "name_" + i, EmpID = i });
+            if (FwProfileNames.Count == 0)
+            {
+                for (int i = 0; i < 6; i++){
+                    FwProfileNames.Add(new EmpProfile() { Name = "name_" + i, EmpID = i });
+                }
             }
 
             // Items must be empty before ItemsSource is assigned, or WPF throws.

@@ -871,6 +871,8 @@ namespace ZalriLor
                         if (ht.Contains(k1))
                         {
                             tempPloy.LayerItems[i1].SelAble.Remove(k1);
+                            // The next zone has moved into this index.
+                            j1--;
 
                             MessageBox.Show("存储灯光数据异常-自动整理灯光图层！");
                         }
@@ -1117,7 +1119,7 @@ namespace ZalriLor
             BindingDataManager.BindMouseLightData_2(obj, "Chk_logo_enable", this.chk_logo, IsEnabledProperty);
             BindingDataManager.BindMouseLightData_2(obj, "Chk_behind_enable", this.chk_behind, IsEnabledProperty);
             BindingDataManager.BindMouseLightData_2(obj, "DeleteLayer_enable", this.btn_deleteLayer, IsEnabledProperty);
-            BindingDataManager.BindMouseLightData_2(obj, "AddLayer_enable", this.btn_apply, IsEnabledProperty);
+            BindingDataManager.BindMouseLightData_2(obj, "AddLayer_enable", this.btn_addLayer, IsEnabledProperty);
 
           
             
@@ -1152,8 +1154,8 @@ namespace ZalriLor
 
         /// <summary>
         /// Writes the current preset as JSON through JsonHelper to the chosen file, replacing any
-        /// existing file. Returns false on any exception and true otherwise, including when the
-        /// dialog is cancelled.
+        /// existing file. On any exception it says so and returns false, and true otherwise,
+        /// including when the dialog is cancelled.
         /// </summary>
         private bool OutputFile()
         {
@@ -1176,6 +1178,7 @@ namespace ZalriLor
             }
             catch (Exception)
             {
+                MessageBox.Show("导出失败！");
                 return false;
             }
 
@@ -1193,7 +1196,8 @@ namespace ZalriLor
 
         /// <summary>
         /// Reads a whole preset file and adds it as a new preset named from the file name through
-        /// CreateName. If reading or parsing throws, it returns false before the preset is added.
+        /// CreateName. If reading or parsing throws, it says so and returns false before the preset
+        /// is added.
         /// </summary>
         private bool InputFile()
         {
@@ -1219,6 +1223,7 @@ namespace ZalriLor
             }
             catch (Exception)
             {
+                MessageBox.Show("导入失败！");
                 return false;
             }
             return true;

@@ -48,28 +48,31 @@ namespace ZalriLor
             img_wheel.Visibility = System.Windows.Visibility.Hidden;
             img_logo.Visibility = System.Windows.Visibility.Hidden;
             img_middle.Visibility = System.Windows.Visibility.Hidden;
-            // WaveTypeNames is static, so each new instance appends four more entries to the one
-            // collection that every instance's selector shows.
-            WaveTypeNames.Add(new EmpWaveName
+            // WaveTypeNames is static and shared by every instance, so only the first one fills
+            // it with the four entries.
+            if (WaveTypeNames.Count == 0)
             {
-                EmpID = 0,
-                Name = "灯效一"
-            });
-            WaveTypeNames.Add(new EmpWaveName
-            {
-                EmpID = 1,
-                Name = "灯效二"
-            });
-            WaveTypeNames.Add(new EmpWaveName
-            {
-                EmpID = 2,
-                Name = "灯效三"
-            });
-            WaveTypeNames.Add(new EmpWaveName
-            {
-                EmpID = 3,
-                Name = "灯效四"
-            });
+                WaveTypeNames.Add(new EmpWaveName
+                {
+                    EmpID = 0,
+                    Name = "灯效一"
+                });
+                WaveTypeNames.Add(new EmpWaveName
+                {
+                    EmpID = 1,
+                    Name = "灯效二"
+                });
+                WaveTypeNames.Add(new EmpWaveName
+                {
+                    EmpID = 2,
+                    Name = "灯效三"
+                });
+                WaveTypeNames.Add(new EmpWaveName
+                {
+                    EmpID = 3,
+                    Name = "灯效四"
+                });
+            }
             // ItemsSource cannot be set while the Items collection still holds entries (WPF
             // throws), so the list is emptied first.
             PloyChrome_waveType.listbox.Items.Clear();
