@@ -84,7 +84,7 @@ namespace ZalriLor
                     if (data.szExeFile == ProcessName)
                     {
                         flag = 2;
-                        WindowHandle = GetForegroundWindow();
+                        WindowHandle = System.Diagnostics.Process.GetProcessById((int)data.th32ProcessID).MainWindowHandle;
                         break;
                     }
                     else

@@ -127,7 +127,8 @@ namespace ZalriLor
         public ushort[] FIDs_temp = new ushort[5];
         public bool CancleEn = true;
         /// <summary>
-        /// Every file method uses this name, so changing it retargets all of them.
+        /// Every file method uses this name, so changing it retargets all of them. It is passed
+        /// with a terminating zero.
         /// </summary>
         public String sFileName = "TestFile";
         #endregion
@@ -171,9 +172,10 @@ namespace ZalriLor
         {
             try
             {
-                // Only a native return of 0 counts as closed.
+                // Only a native return of 0 counts as closed, and then the handle is cleared.
                 if (SY2_CloseDevice(hDev) == 0)
                 {
+                    hDev = IntPtr.Zero;
                     return true;
                 }
                 else
@@ -231,7 +233,9 @@ namespace ZalriLor
         }
         public void getDeviceID(MainWindow from)
         {
-            SY2_OpenDevice(0, out hDev);
+            // An open device is reused rather than opened again.
+            if (hDev == IntPtr.Zero)
+                SY2_OpenDevice(0, out hDev);
             string str = "";
             for (int i = 0; i < tempbyte.Length; i++)
             {
@@ -388,7 +392,7 @@ namespace ZalriLor
             }
             catch (Exception e)
             {
-
+                System.Windows.Forms.MessageBox.Show(e.Message);
             }
         }
 
@@ -404,7 +408,11 @@ namespace ZalriLor
         {
             int nnum = 0;
             int i = 0;
-            SY2_OpenDevice(0, out hDev);
+            // An open device is reused rather than opened again.
+            if (hDev == IntPtr.Zero)
+                SY2_OpenDevice(0, out hDev);
+            // The enrolled fingers of the current user fill FIDs_temp, nnum of them.
+            SY2_FP_GetFIDs(hDev, FIDs_temp, out nnum, CurUId);
             for (i = 0; i < 4; i++)
             {
                 string vhname = "";
@@ -476,9 +484,9 @@ namespace ZalriLor
             int ret = -1;
             try
             {
-                // Deletes by the static CurUId; since exceptions are rethrown, the value returned
+                // Deletes by the given user id; since exceptions are rethrown, the value returned
                 // is always the native result.
-                ret = Recog_SY_Manager.SY2_FP_DeleteUIDbyID(hDev, CurUId);
+                ret = Recog_SY_Manager.SY2_FP_DeleteUIDbyID(hDev, mUid);
             }
             catch (Exception e)
             {
@@ -499,7 +507,7 @@ namespace ZalriLor
         {
             int UID = 0;
             SY2_GetUIDbySID(hDev, out UID, szSID);
-            return 0;
+            return UID;
         }
         //UID--SID
         public int GetSIDbyUID()
@@ -547,14 +555,14 @@ namespace ZalriLor
         public int CreateFile()
         {
             // Passes 1024, overriding the declared default size of 2048.
-            SY2_CreateFile(hDev, sFileName.ToCharArray(), 1024);
+            SY2_CreateFile(hDev, (sFileName + "\0").ToCharArray(), 1024);
             return 0;
         }
 
         //文件系统中删除文件，szFileName文件名
         public int DeleteFile()
         {
-            SY2_DeteleFile(hDev, sFileName.ToCharArray());
+            SY2_DeteleFile(hDev, (sFileName + "\0").ToCharArray());
             return 0;
         }
 
@@ -565,7 +573,7 @@ namespace ZalriLor
             byte[] bts = new byte[10];
             // Asks for 5 bytes from offset 0 into a 10-byte buffer; leng is passed by ref, so the
             // native call may change it.
-            SY2_ReadDataByFileName(hDev, bts, ref leng, sFileName.ToCharArray(), 0);
+            SY2_ReadDataByFileName(hDev, bts, ref leng, (sFileName + "\0").ToCharArray(), 0);
             return 0;
         }
 
@@ -574,7 +582,7 @@ namespace ZalriLor
         {
             int leng = 5;
             // Removes 5 bytes starting at offset 0 of the file.
-            SY2_DeleteDataByFileName(hDev, sFileName.ToCharArray(), 0, leng);
+            SY2_DeleteDataByFileName(hDev, (sFileName + "\0").ToCharArray(), 0, leng);
             return 0;
         }
         // 往已创建的文件名里写数据， szFileName  pData  nLen
@@ -584,7 +592,7 @@ namespace ZalriLor
             // leng must not exceed the length of bts, since the native side reads leng bytes from
             // it.
             byte[] bts = new byte[] { 0x11, 0x22, 0x33, 0x44, 0x55 };
-            SY2_WriteDataByFileName(hDev, bts, leng, sFileName.ToCharArray(), 0);
+            SY2_WriteDataByFileName(hDev, bts, leng, (sFileName + "\0").ToCharArray(), 0);
             return 0;
         }
         //密码授权匹配方式保存密码（预留）
