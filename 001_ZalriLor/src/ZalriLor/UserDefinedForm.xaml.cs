@@ -3062,8 +3062,9 @@ namespace ZalriLor
             if (isNumberic(e.Text) || e.Text == "\r")
             {
                 TextBox temp = (TextBox)sender;
-                String tip = temp.Text + e.Text;
-                if (Convert.ToInt32(tip) >= 9999)
+                // Enter in an empty box leaves nothing to convert, and the delay becomes 0.
+                String tip = (temp.Text + e.Text).Trim();
+                if (tip.Length > 0 && Convert.ToInt32(tip) >= 9999)
                 {
                     temp.Text = "9999";
                     macroSec = 9999;
