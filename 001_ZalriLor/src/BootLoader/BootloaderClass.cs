@@ -253,7 +253,7 @@ namespace BootLoader
             {
                 CyRsltOrErr<byte[]> securityKeyResult = GetSecurityKeyAsByteArray();
                 CyErr err = securityKeyResult.Error;
-                byte scrt = (byte)0;
+                byte scrt = 0;
                 CyBootloaderHostController cyBootloaderUpdater = new CyBootloaderHostController(m_transportHandler, PathFile, securityKeyResult.Value, scrt, LogEvent, ActionFinished, ProgressUpdate);
                 m_error = null;
                 if (cyBootloaderUpdater.ValidateSettings().IsOk)

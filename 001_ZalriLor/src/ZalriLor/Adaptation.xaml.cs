@@ -22,35 +22,35 @@ namespace ZalriLor
         {
             // Invoke runs the update on this control's UI thread and blocks the raising thread
             // until it finishes. UI controls may only be touched from their own thread.
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 switch (msg)
                 {
-                    case (byte)0x00:
+                    case 0x00:
                         {
                             tabControl.SelectedItem = tab_ReadyCali;
                         }
                         break;
                     // 0x01, 0x02 and any unlisted value leave the current tab as it is. Where
                     // default sits in the switch does not matter.
-                    case (byte)0x01:
-                    case (byte)0x02:
+                    case 0x01:
+                    case 0x02:
                     default:
                         break;
                     // 0x03 and 0x04 both return to the first tab. The values match the quit and
                     // confirm codes the buttons send.
-                    case (byte)0x04:
+                    case 0x04:
                         {
                             tabControl.SelectedItem = tab_EnterCali;
                         }
                         break;
-                    case (byte)0x03:
+                    case 0x03:
                         {
                             tabControl.SelectedItem = tab_EnterCali;
                         }
                         break;
                 }
-            }));
+            });
         }
         /// <summary>
         /// 马达校准数据反馈
@@ -58,27 +58,27 @@ namespace ZalriLor
         /// <param name="result"></param>
         private void _MouseHid_M700CalibrationData_Event(byte result)
         {
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 // 0x82 and 0x83 both count as success, and only 0x84 as failure. 0x81 only updates
                 // the status line.
                 switch (result)
                 {
-                    case (byte)0x81:
+                    case 0x81:
                         lb_status.Content = "状态:过程中{0x81}";
 
                         break;
-                    case (byte)0x82:
+                    case 0x82:
                         lb_status.Content = "状态:成功{0x82}";
                         lb_ResultCali.Content = "适配成功";
                         tabControl.SelectedItem = tab_ResultCali;
                         break;
-                    case (byte)0x83:
+                    case 0x83:
                         lb_status.Content = "状态:成功{0x83}";
                         lb_ResultCali.Content = "适配成功";
                         tabControl.SelectedItem = tab_ResultCali;
                         break;
-                    case (byte)0x84:
+                    case 0x84:
                         lb_status.Content = "状态:失败{0x84}";
                         lb_ResultCali.Content = "适配失败";
                         tabControl.SelectedItem = tab_ResultCali;
@@ -88,7 +88,7 @@ namespace ZalriLor
                         lb_status.Content = "返回值；" + result;
                         break;
                 }
-            }));
+            });
         }
         /// <summary>
         /// 进入调试

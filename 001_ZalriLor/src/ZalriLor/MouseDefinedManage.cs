@@ -24,291 +24,291 @@ namespace ZalriLor
             switch (str)
             {
                 case "Esc":
-                    normalData = (byte)0x29;
+                    normalData = 0x29;
                     break;
                 case "Caps":
-                    normalData = (byte)0x39;
+                    normalData = 0x39;
                     break;
                 case "Back":
-                    normalData = (byte)0x2A;
+                    normalData = 0x2A;
                     break;
                 case "Enter":
-                    normalData = (byte)0x28;
+                    normalData = 0x28;
                     break;
                 case "Apps":
-                    normalData = (byte)0x65;
+                    normalData = 0x65;
                     break;
                 case "Tab":
-                    normalData = (byte)0x2B;
+                    normalData = 0x2B;
                     break;
                 case "Space":
-                    normalData = (byte)0x2C;
+                    normalData = 0x2C;
                     break;
                 // F1..F12 occupy 0x3A..0x45 contiguously, so Fn is 0x39 + n; for example, F5 gives
                 // 0x3E.
                 case "F1":
-                    normalData = (byte)0x3A;
+                    normalData = 0x3A;
                     break;
                 case "F2":
-                    normalData = (byte)0x3B;
+                    normalData = 0x3B;
                     break;
                 case "F3":
-                    normalData = (byte)0x3C;
+                    normalData = 0x3C;
                     break;
                 case "F4":
-                    normalData = (byte)0x3D;
+                    normalData = 0x3D;
                     break;
                 case "F5":
-                    normalData = (byte)0x3E;
+                    normalData = 0x3E;
                     break;
                 case "F6":
-                    normalData = (byte)0x3F;
+                    normalData = 0x3F;
                     break;
                 case "F7":
-                    normalData = (byte)0x40;
+                    normalData = 0x40;
                     break;
                 case "F8":
-                    normalData = (byte)0x41;
+                    normalData = 0x41;
                     break;
                 case "F9":
-                    normalData = (byte)0x42;
+                    normalData = 0x42;
                     break;
                 case "F10":
-                    normalData = (byte)0x43;
+                    normalData = 0x43;
                     break;
                 case "F11":
-                    normalData = (byte)0x44;
+                    normalData = 0x44;
                     break;
                 case "F12":
-                    normalData = (byte)0x45;
+                    normalData = 0x45;
                     break;
                 //Keyboard !!
                 case "`":
-                    normalData = (byte)0x35;
+                    normalData = 0x35;
                     break;
                 // "0" sits after "9" in the usage order. "1".."9" are 0x1E..0x26 and "0" is 0x27,
                 // so digit d (1..9) is 0x1D + d.
                 case "0":
-                    normalData = (byte)0x27;
+                    normalData = 0x27;
                     break;
                 case "1":
-                    normalData = (byte)0x1E;
+                    normalData = 0x1E;
                     break;
                 case "2":
-                    normalData = (byte)0x1F;
+                    normalData = 0x1F;
                     break;
                 case "3":
-                    normalData = (byte)0x20;
+                    normalData = 0x20;
                     break;
                 case "4":
-                    normalData = (byte)0x21;
+                    normalData = 0x21;
                     break;
                 case "5":
-                    normalData = (byte)0x22;
+                    normalData = 0x22;
                     break;
                 case "6":
-                    normalData = (byte)0x23;
+                    normalData = 0x23;
                     break;
                 case "7":
-                    normalData = (byte)0x24;
+                    normalData = 0x24;
                     break;
                 case "8":
-                    normalData = (byte)0x25;
+                    normalData = 0x25;
                     break;
                 case "9":
-                    normalData = (byte)0x26;
+                    normalData = 0x26;
                     break;
                 case "-":
-                    normalData = (byte)0x2D;
+                    normalData = 0x2D;
                     break;
                 case "=":
-                    normalData = (byte)0x2E;
+                    normalData = 0x2E;
                     break;
                 // Only uppercase letters are listed. A..Z run 0x04..0x1D, so a letter is 0x04 plus
                 // its offset from 'A'; for example, 'Z' is 0x04 + 25 = 0x1D.
                 case "A":
-                    normalData = (byte)0x04;
+                    normalData = 0x04;
                     break;
                 case "B":
-                    normalData = (byte)0x05;
+                    normalData = 0x05;
                     break;
                 case "C":
-                    normalData = (byte)0x06;
+                    normalData = 0x06;
                     break;
                 case "D":
-                    normalData = (byte)0x07;
+                    normalData = 0x07;
                     break;
                 case "E":
-                    normalData = (byte)0x08;
+                    normalData = 0x08;
                     break;
                 case "F":
-                    normalData = (byte)0x09;
+                    normalData = 0x09;
                     break;
                 case "G":
-                    normalData = (byte)0x0A;
+                    normalData = 0x0A;
                     break;
                 case "H":
-                    normalData = (byte)0x0B;
+                    normalData = 0x0B;
                     break;
                 case "I":
-                    normalData = (byte)0x0C;
+                    normalData = 0x0C;
                     break;
                 case "J":
-                    normalData = (byte)0x0D;
+                    normalData = 0x0D;
                     break;
                 case "K":
-                    normalData = (byte)0x0E;
+                    normalData = 0x0E;
                     break;
                 case "L":
-                    normalData = (byte)0x0F;
+                    normalData = 0x0F;
                     break;
                 case "M":
-                    normalData = (byte)0x10;
+                    normalData = 0x10;
                     break;
                 case "N":
-                    normalData = (byte)0x11;
+                    normalData = 0x11;
                     break;
                 case "O":
-                    normalData = (byte)0x12;
+                    normalData = 0x12;
                     break;
                 case "P":
-                    normalData = (byte)0x13;
+                    normalData = 0x13;
                     break;
                 case "Q":
-                    normalData = (byte)0x14;
+                    normalData = 0x14;
                     break;
                 case "R":
-                    normalData = (byte)0x15;
+                    normalData = 0x15;
                     break;
                 case "S":
-                    normalData = (byte)0x16;
+                    normalData = 0x16;
                     break;
                 case "T":
-                    normalData = (byte)0x17;
+                    normalData = 0x17;
                     break;
                 case "U":
-                    normalData = (byte)0x18;
+                    normalData = 0x18;
                     break;
                 case "V":
-                    normalData = (byte)0x19;
+                    normalData = 0x19;
                     break;
                 case "W":
-                    normalData = (byte)0x1A;
+                    normalData = 0x1A;
                     break;
                 case "X":
-                    normalData = (byte)0x1B;
+                    normalData = 0x1B;
                     break;
                 case "Y":
-                    normalData = (byte)0x1C;
+                    normalData = 0x1C;
                     break;
                 case "Z":
-                    normalData = (byte)0x1D;
+                    normalData = 0x1D;
                     break;
                 case "[":
-                    normalData = (byte)0x2F;
+                    normalData = 0x2F;
                     break;
                 case "]":
-                    normalData = (byte)0x30;
+                    normalData = 0x30;
                     break;
                 // The verbatim literal @"\" is a single backslash character.
                 case @"\":
-                    normalData = (byte)0x31;
+                    normalData = 0x31;
                     break;
                 // ";" is 0x33, so 0x32 is skipped between "\" and ";".
                 case ";":
-                    normalData = (byte)0x33;
+                    normalData = 0x33;
                     break;
                 case "'":
-                    normalData = (byte)0x34;
+                    normalData = 0x34;
                     break;
                 case ",":
-                    normalData = (byte)0x36;
+                    normalData = 0x36;
                     break;
                 case ".":
-                    normalData = (byte)0x37;
+                    normalData = 0x37;
                     break;
                 case "/":
-                    normalData = (byte)0x38;
+                    normalData = 0x38;
                     break;
                 //Special Key !!
                 case "Scroll Lock":
-                    normalData = (byte)0x47;
+                    normalData = 0x47;
                     break;
                 case "Insert":
-                    normalData = (byte)0x49;
+                    normalData = 0x49;
                     break;
                 case "Home":
-                    normalData = (byte)0x4A;
+                    normalData = 0x4A;
                     break;
                 case "Page Up":
-                    normalData = (byte)0x4B;
+                    normalData = 0x4B;
                     break;
                 case "Delete":
-                    normalData = (byte)0x4C;
+                    normalData = 0x4C;
                     break;
                 case "End":
-                    normalData = (byte)0x4D;
+                    normalData = 0x4D;
                     break;
                 case "Page Down":
-                    normalData = (byte)0x4E;
+                    normalData = 0x4E;
                     break;
                 case "Up":
-                    normalData = (byte)0x52;
+                    normalData = 0x52;
                     break;
                 case "Left":
-                    normalData = (byte)0x50;
+                    normalData = 0x50;
                     break;
                 case "Down":
-                    normalData = (byte)0x51;
+                    normalData = 0x51;
                     break;
                 case "Right":
-                    normalData = (byte)0x4F;
+                    normalData = 0x4F;
                     break;
                 //Num !!
                 case "Num *":
-                    normalData = (byte)0x55;
+                    normalData = 0x55;
                     break;
                 case "Num -":
-                    normalData = (byte)0x56;
+                    normalData = 0x56;
                     break;
                 case "Num +":
-                    normalData = (byte)0x57;
+                    normalData = 0x57;
                     break;
                 case "Num Del":
-                    normalData = (byte)0x63;
+                    normalData = 0x63;
                     break;
                 case "Num 0":
-                    normalData = (byte)0x62;
+                    normalData = 0x62;
                     break;
                 case "Num 1":
-                    normalData = (byte)0x59;
+                    normalData = 0x59;
                     break;
                 case "Num 2":
-                    normalData = (byte)0x5A;
+                    normalData = 0x5A;
                     break;
                 case "Num 3":
-                    normalData = (byte)0x5B;
+                    normalData = 0x5B;
                     break;
                 case "Num 4":
-                    normalData = (byte)0x5C;
+                    normalData = 0x5C;
                     break;
                 case "Num 5":
-                    normalData = (byte)0x5D;
+                    normalData = 0x5D;
                     break;
                 case "Num 6":
-                    normalData = (byte)0x5E;
+                    normalData = 0x5E;
                     break;
                 case "Num 7":
-                    normalData = (byte)0x5F;
+                    normalData = 0x5F;
                     break;
                 case "Num 8":
-                    normalData = (byte)0x60;
+                    normalData = 0x60;
                     break;
                 case "Num 9":
-                    normalData = (byte)0x61;
+                    normalData = 0x61;
                     break;
                 default:
-                    normalData =(byte) 0x00;
+                    normalData = 0x00;
                     break;
             }
             return normalData;
@@ -325,15 +325,15 @@ namespace ZalriLor
             // OR. The order of the tests does not matter, and the result never exceeds 0x07.
             if (hotkeyStr.Contains("Shift"))
             {
-                modifyData +=(byte) 0x02;
+                modifyData += 0x02;
             }
             if (hotkeyStr.Contains("Alt"))
             {
-                modifyData +=(byte) 0x04;
+                modifyData += 0x04;
             }
             if (hotkeyStr.Contains("Ctrl"))
             {
-                modifyData +=(byte) 0x01;
+                modifyData += 0x01;
             }
             return modifyData;
         }
@@ -369,295 +369,295 @@ namespace ZalriLor
                     // 0x12 is the code getKeyName writes in decimal as 18, Space. Esc, Tab, Caps,
                     // Back, Enter and Apps are its other decimal codes.
                     case 0x12:
-                        normalData = (byte)0x2C;
+                        normalData = 0x2C;
                         break;
                     case 13:
-                        normalData = (byte)0x29;
+                        normalData = 0x29;
                         break;
                     case 3:
-                        normalData = (byte)0x2B;
+                        normalData = 0x2B;
                         break;
                     case 8:
-                        normalData = (byte)0x39;
+                        normalData = 0x39;
                         break;
                     case 2:
-                        normalData = (byte)0x2A;
+                        normalData = 0x2A;
                         break;
                     case 6:
-                        normalData = (byte)0x28;
+                        normalData = 0x28;
                         break;
                     case 72:
-                        normalData = (byte)0x65;
+                        normalData = 0x65;
                         break;
                     case 0x5A:
-                        normalData = (byte)0x3A;
+                        normalData = 0x3A;
                         break;
                     case 0x5B:
-                        normalData = (byte)0x3B;
+                        normalData = 0x3B;
                         break;
                     case 0x5C:
-                        normalData = (byte)0x3C;
+                        normalData = 0x3C;
                         break;
                     case 0x5D:
-                        normalData = (byte)0x3D;
+                        normalData = 0x3D;
                         break;
                     case 0x5E:
-                        normalData = (byte)0x3E;
+                        normalData = 0x3E;
                         break;
                     case 0x5F:
-                        normalData = (byte)0x3F;
+                        normalData = 0x3F;
                         break;
                     case 0x60:
-                        normalData = (byte)0x40;
+                        normalData = 0x40;
                         break;
                     case 0x61:
-                        normalData = (byte)0x41;
+                        normalData = 0x41;
                         break;
                     case 0x62:
-                        normalData = (byte)0x42;
+                        normalData = 0x42;
                         break;
                     case 0x63:
-                        normalData = (byte)0x43;
+                        normalData = 0x43;
                         break;
                     case 0x64:
-                        normalData = (byte)0x44;
+                        normalData = 0x44;
                         break;
                     case 0x65:
-                        normalData = (byte)0x45;
+                        normalData = 0x45;
                         break;
                     case 0x92:
-                        normalData = (byte)0x35;
+                        normalData = 0x35;
                         break;
                     // Device 0x22 is "0" and goes to 0x27, after the 1..9 block, following the
                     // usage order.
                     case 0x22:
-                        normalData = (byte)0x27;
+                        normalData = 0x27;
                         break;
                     case 0x23:
-                        normalData = (byte)0x1E;
+                        normalData = 0x1E;
                         break;
                     case 0x24:
-                        normalData = (byte)0x1F;
+                        normalData = 0x1F;
                         break;
                     case 0x25:
-                        normalData = (byte)0x20;
+                        normalData = 0x20;
                         break;
                     case 0x26:
-                        normalData = (byte)0x21;
+                        normalData = 0x21;
                         break;
                     case 0x27:
-                        normalData = (byte)0x22;
+                        normalData = 0x22;
                         break;
                     case 0x28:
-                        normalData = (byte)0x23;
+                        normalData = 0x23;
                         break;
                     case 0x29:
-                        normalData = (byte)0x24;
+                        normalData = 0x24;
                         break;
                     case 0x2A:
-                        normalData = (byte)0x25;
+                        normalData = 0x25;
                         break;
                     case 0x2B:
-                        normalData = (byte)0x26;
+                        normalData = 0x26;
                         break;
                     case 0x8F:
-                        normalData = (byte)0x2D;
+                        normalData = 0x2D;
                         break;
                     case 0x8D:
-                        normalData = (byte)0x2E;
+                        normalData = 0x2E;
                         break;
                     case 0x2C:
-                        normalData = (byte)0x04;
+                        normalData = 0x04;
                         break;
                     case 0x2D:
-                        normalData = (byte)0x05;
+                        normalData = 0x05;
                         break;
                     case 0x2E:
-                        normalData = (byte)0x06;
+                        normalData = 0x06;
                         break;
                     case 0x2F:
-                        normalData = (byte)0x07;
+                        normalData = 0x07;
                         break;
                     case 0x30:
-                        normalData = (byte)0x08;
+                        normalData = 0x08;
                         break;
                     case 0x31:
-                        normalData = (byte)0x09;
+                        normalData = 0x09;
                         break;
                     case 0x32:
-                        normalData = (byte)0x0A;
+                        normalData = 0x0A;
                         break;
                     case 0x33:
-                        normalData = (byte)0x0B;
+                        normalData = 0x0B;
                         break;
                     case 0x34:
-                        normalData = (byte)0x0C;
+                        normalData = 0x0C;
                         break;
                     case 0x35:
-                        normalData = (byte)0x0D;
+                        normalData = 0x0D;
                         break;
                     case 0x36:
-                        normalData = (byte)0x0E;
+                        normalData = 0x0E;
                         break;
                     case 0x37:
-                        normalData = (byte)0x0F;
+                        normalData = 0x0F;
                         break;
                     case 0x38:
-                        normalData = (byte)0x10;
+                        normalData = 0x10;
                         break;
                     case 0x39:
-                        normalData = (byte)0x11;
+                        normalData = 0x11;
                         break;
                     case 0x3A:
-                        normalData = (byte)0x12;
+                        normalData = 0x12;
                         break;
                     case 0x3B:
-                        normalData = (byte)0x13;
+                        normalData = 0x13;
                         break;
                     case 0x3C:
-                        normalData = (byte)0x14;
+                        normalData = 0x14;
                         break;
                     case 0x3D:
-                        normalData = (byte)0x15;
+                        normalData = 0x15;
                         break;
                     case 0x3E:
-                        normalData = (byte)0x16;
+                        normalData = 0x16;
                         break;
                     case 0x3F:
-                        normalData = (byte)0x17;
+                        normalData = 0x17;
                         break;
                     case 0x40:
-                        normalData = (byte)0x18;
+                        normalData = 0x18;
                         break;
                     case 0x41:
-                        normalData = (byte)0x19;
+                        normalData = 0x19;
                         break;
                     case 0x42:
-                        normalData = (byte)0x1A;
+                        normalData = 0x1A;
                         break;
                     case 0x43:
-                        normalData = (byte)0x1B;
+                        normalData = 0x1B;
                         break;
                     case 0x44:
-                        normalData = (byte)0x1C;
+                        normalData = 0x1C;
                         break;
                     case 0x45:
-                        normalData = (byte)0x1D;
+                        normalData = 0x1D;
                         break;
                     case 0x95:
-                        normalData = (byte)0x2F;
+                        normalData = 0x2F;
                         break;
                     case 0x97:
-                        normalData = (byte)0x30;
+                        normalData = 0x30;
                         break;
                     case 0x96:
-                        normalData = (byte)0x31;
+                        normalData = 0x31;
                         break;
                     case 0x8C:
-                        normalData = (byte)0x33;
+                        normalData = 0x33;
                         break;
                     case 0x98:
-                        normalData = (byte)0x34;
+                        normalData = 0x34;
                         break;
                     case 0x8E:
-                        normalData = (byte)0x36;
+                        normalData = 0x36;
                         break;
                     case 0x90:
-                        normalData = (byte)0x37;
+                        normalData = 0x37;
                         break;
                     case 0x91:
-                        normalData = (byte)0x38;
+                        normalData = 0x38;
                         break;
                     // Device 0x07, which getKeyName names "Pause", goes to usage 0x48.
                     case 0x07:
-                        normalData = (byte)0x48;
+                        normalData = 0x48;
                         break;
                     case 0x73:
-                        normalData = (byte)0x47;
+                        normalData = 0x47;
                         break;
                     case 0x1F:
-                        normalData = (byte)0x49;
+                        normalData = 0x49;
                         break;
                     case 0x16:
-                        normalData = (byte)0x4A;
+                        normalData = 0x4A;
                         break;
                     case 0x13:
-                        normalData = (byte)0x4B;
+                        normalData = 0x4B;
                         break;
                     case 0x20:
-                        normalData = (byte)0x4C;
+                        normalData = 0x4C;
                         break;
                     case 0x15:
-                        normalData = (byte)0x4D;
+                        normalData = 0x4D;
                         break;
                     case 0x14:
-                        normalData = (byte)0x4E;
+                        normalData = 0x4E;
                         break;
                     // Arrow codes do not keep their order across the mapping: device Left 0x17, Up
                     // 0x18, Right 0x19 and Down 0x1A go to 0x50, 0x52, 0x4F and 0x51.
                     case 0x18:
-                        normalData = (byte)0x52;
+                        normalData = 0x52;
                         break;
                     case 0x17:
-                        normalData = (byte)0x50;
+                        normalData = 0x50;
                         break;
                     case 0x1A:
-                        normalData = (byte)0x51;
+                        normalData = 0x51;
                         break;
                     case 0x19:
-                        normalData = (byte)0x4F;
+                        normalData = 0x4F;
                         break;
                     // Device 0x59, which getKeyName labels "/", goes to the keypad divide usage
                     // 0x54, not the main-row 0x38.
                     case 0x59:
-                        normalData = (byte)0x54;
+                        normalData = 0x54;
                         break;
                     case 0x54:
-                        normalData = (byte)0x55;
+                        normalData = 0x55;
                         break;
                     case 0x57:
-                        normalData = (byte)0x56;
+                        normalData = 0x56;
                         break;
                     case 0x55:
-                        normalData = (byte)0x57;
+                        normalData = 0x57;
                         break;
                     case 0x58:
-                        normalData = (byte)0x63;
+                        normalData = 0x63;
                         break;
                     // Device 0x4A..0x53 are Num 0..Num 9. Num 1..9 (0x4B..0x53) go to 0x59..0x61
                     // by adding 0x0E, and Num 0 (0x4A) goes to 0x62, after them.
                     case 0x4A:
-                        normalData = (byte)0x62;
+                        normalData = 0x62;
                         break;
                     case 0x4B:
-                        normalData = (byte)0x59;
+                        normalData = 0x59;
                         break;
                     case 0x4C:
-                        normalData = (byte)0x5A;
+                        normalData = 0x5A;
                         break;
                     case 0x4D:
-                        normalData = (byte)0x5B;
+                        normalData = 0x5B;
                         break;
                     case 0x4E:
-                        normalData = (byte)0x5C;
+                        normalData = 0x5C;
                         break;
                     case 0x4F:
-                        normalData = (byte)0x5D;
+                        normalData = 0x5D;
                         break;
                     case 0x50:
-                        normalData = (byte)0x5E;
+                        normalData = 0x5E;
                         break;
                     case 0x51:
-                        normalData = (byte)0x5F;
+                        normalData = 0x5F;
                         break;
                     case 0x52:
-                        normalData = (byte)0x60;
+                        normalData = 0x60;
                         break;
                     case 0x53:
-                        normalData = (byte)0x61;
+                        normalData = 0x61;
                         break;
                     default:
-                        normalData = (byte)0x00;
+                        normalData = 0x00;
                         break;
                 }
             }

@@ -86,7 +86,7 @@ namespace ZalriLor
             // below, so the first selection coming from the profile sends nothing.
             BingdingData();
 
-            Window window = Application.Current.MainWindow as Window;
+            Window window = Application.Current.MainWindow;
             mainform = window as MainWindow;
             tbc = mainform.FindName("tbCtrl_Main") as TabControl;
             #endregion
@@ -630,7 +630,7 @@ namespace ZalriLor
 
         private void Grid_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            Window myWin = Application.Current.MainWindow as Window;
+            Window myWin = Application.Current.MainWindow;
             MainWindow mw = myWin as MainWindow;
             mw.tbCtrl_Main.SelectedItem = mw.M_SingleLight_2;
         }

@@ -1683,7 +1683,7 @@ namespace ZalriLor
                             tempItem.EventType = 0x01;
                             tempItem.PressType = MacroItemType.TimeOut;
                             tempItem.PressNumber = 1;
-                            tempItem.Sec = (int)DefineTime;
+                            tempItem.Sec = DefineTime;
                             tempItem.Title = "延迟" + DefineTime + "毫秒";
                             if (!this.InsertMacro)
                             {

@@ -1215,11 +1215,11 @@ namespace ZalriLor
                         BindingDataManager.BindMouseLightData_2(MainWindow.mCurProfData, "IsEnableY_0", chk_enableXY, CheckBox.IsCheckedProperty);
                         tempRdo = rdo_level_1;
                         rdo_level_1.IsChecked = true;
-                        bindDpiX.Source = (TextBox)txt_X1;
+                        bindDpiX.Source = txt_X1;
                         bindDpiX.Path = new PropertyPath("Text");
                         bindDpiX.Mode = BindingMode.TwoWay;
 
-                        bindDpiY.Source = (TextBox)txt_Y1;
+                        bindDpiY.Source = txt_Y1;
                         bindDpiY.Path = new PropertyPath("Text");
                         bindDpiY.Mode = BindingMode.TwoWay;
 
@@ -1232,11 +1232,11 @@ namespace ZalriLor
                         BindingDataManager.BindMouseLightData_2(MainWindow.mCurProfData, "IsEnableY_1", chk_enableXY, CheckBox.IsCheckedProperty);
                         tempRdo = rdo_level_2;
                         rdo_level_2.IsChecked = true;
-                        bindDpiX.Source = (TextBox)txt_X2;
+                        bindDpiX.Source = txt_X2;
                         bindDpiX.Path = new PropertyPath("Text");
                         bindDpiX.Mode = BindingMode.TwoWay;
 
-                        bindDpiY.Source = (TextBox)txt_Y2;
+                        bindDpiY.Source = txt_Y2;
                         bindDpiY.Path = new PropertyPath("Text");
                         bindDpiY.Mode = BindingMode.TwoWay;
 
@@ -1248,11 +1248,11 @@ namespace ZalriLor
                         BindingDataManager.BindMouseLightData_2(MainWindow.mCurProfData, "IsEnableY_2", chk_enableXY, CheckBox.IsCheckedProperty);
                         tempRdo = rdo_level_3;
                         rdo_level_3.IsChecked = true;
-                        bindDpiX.Source = (TextBox)txt_X3;
+                        bindDpiX.Source = txt_X3;
                         bindDpiX.Path = new PropertyPath("Text");
                         bindDpiX.Mode = BindingMode.TwoWay;
 
-                        bindDpiY.Source = (TextBox)txt_Y3;
+                        bindDpiY.Source = txt_Y3;
                         bindDpiY.Path = new PropertyPath("Text");
                         bindDpiY.Mode = BindingMode.TwoWay;
 
@@ -1264,11 +1264,11 @@ namespace ZalriLor
                         BindingDataManager.BindMouseLightData_2(MainWindow.mCurProfData, "IsEnableY_3", chk_enableXY, CheckBox.IsCheckedProperty);
                         tempRdo = rdo_level_4;
                         rdo_level_4.IsChecked = true;
-                        bindDpiX.Source = (TextBox)txt_X4;
+                        bindDpiX.Source = txt_X4;
                         bindDpiX.Path = new PropertyPath("Text");
                         bindDpiX.Mode = BindingMode.TwoWay;
 
-                        bindDpiY.Source = (TextBox)txt_Y4;
+                        bindDpiY.Source = txt_Y4;
                         bindDpiY.Path = new PropertyPath("Text");
                         bindDpiY.Mode = BindingMode.TwoWay;
 
@@ -1280,11 +1280,11 @@ namespace ZalriLor
                         BindingDataManager.BindMouseLightData_2(MainWindow.mCurProfData, "IsEnableY_4", chk_enableXY, CheckBox.IsCheckedProperty);
                         tempRdo = rdo_level_5;
                         rdo_level_5.IsChecked = true;
-                        bindDpiX.Source = (TextBox)txt_X5;
+                        bindDpiX.Source = txt_X5;
                         bindDpiX.Path = new PropertyPath("Text");
                         bindDpiX.Mode = BindingMode.TwoWay;
 
-                        bindDpiY.Source = (TextBox)txt_Y5;
+                        bindDpiY.Source = txt_Y5;
                         bindDpiY.Path = new PropertyPath("Text");
                         bindDpiY.Mode = BindingMode.TwoWay;
 
@@ -1443,51 +1443,51 @@ namespace ZalriLor
                         // the active level. Otherwise X goes out for both axes.
                         if (MainWindow.mCurProfData.IsEnableY_0 && MainWindow.mCurProfData.Dpi_num == 0)
                         {
-                            SetDpi((byte)0, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_0));
+                            SetDpi(0, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_0));
                         }
                         else
                         {
-                            SetDpi((byte)0, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0));
+                            SetDpi(0, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0));
                         }
                         break;
                     case 2:
                         if (MainWindow.mCurProfData.IsEnableY_1 && MainWindow.mCurProfData.Dpi_num == 1)
                         {
-                            SetDpi((byte)1, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_1));
+                            SetDpi(1, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_1));
                         }
                         else
                         {
-                            SetDpi((byte)1, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1));
+                            SetDpi(1, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1));
                         }
                         break;
                     case 3:
                         if (MainWindow.mCurProfData.IsEnableY_2 && MainWindow.mCurProfData.Dpi_num == 2)
                         {
-                            SetDpi((byte)2, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_2));
+                            SetDpi(2, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_2));
                         }
                         else
                         {
-                            SetDpi((byte)2, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2));
+                            SetDpi(2, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2));
                         }
                         break;
                     case 4:
                         if (MainWindow.mCurProfData.IsEnableY_3 && MainWindow.mCurProfData.Dpi_num == 3)
                         {
-                            SetDpi((byte)3, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_3));
+                            SetDpi(3, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_3));
                         }
                         else
                         {
-                            SetDpi((byte)3, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3));
+                            SetDpi(3, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3));
                         }
                         break;
                     case 5:
                         if (MainWindow.mCurProfData.IsEnableY_4 && MainWindow.mCurProfData.Dpi_num == 4)
                         {
-                            SetDpi((byte)4, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_4));
+                            SetDpi(4, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_4));
                         }
                         else
                         {
-                            SetDpi((byte)4, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4));
+                            SetDpi(4, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4));
                         }
                         break;
                 }
@@ -1518,11 +1518,11 @@ namespace ZalriLor
                         MainWindow.mCurProfData.Dpi_y_0 = CheckDPINum(MainWindow.mCurProfData.Dpi_y_0);
                         if (MainWindow.mCurProfData.IsEnableY_0 && MainWindow.mCurProfData.Dpi_num == 0)
                         {
-                            SetDpi((byte)0, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_0));
+                            SetDpi(0, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_0));
                         }
                         else
                         {
-                            SetDpi((byte)0, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0));
+                            SetDpi(0, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0));
                         }
                         break;
                     case 1:
@@ -1531,11 +1531,11 @@ namespace ZalriLor
 
                         if (MainWindow.mCurProfData.IsEnableY_1 && MainWindow.mCurProfData.Dpi_num == 1)
                         {
-                            SetDpi((byte)1, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_1));
+                            SetDpi(1, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_1));
                         }
                         else
                         {
-                            SetDpi((byte)1, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1));
+                            SetDpi(1, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1));
                         }
                         break;
                     case 2:
@@ -1545,11 +1545,11 @@ namespace ZalriLor
 
                         if (MainWindow.mCurProfData.IsEnableY_2 && MainWindow.mCurProfData.Dpi_num == 2)
                         {
-                            SetDpi((byte)2, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_2));
+                            SetDpi(2, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_2));
                         }
                         else
                         {
-                            SetDpi((byte)2, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2));
+                            SetDpi(2, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2));
                         }
                         break;
                     case 3:
@@ -1559,11 +1559,11 @@ namespace ZalriLor
 
                         if (MainWindow.mCurProfData.IsEnableY_3 && MainWindow.mCurProfData.Dpi_num == 3)
                         {
-                            SetDpi((byte)3, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_3));
+                            SetDpi(3, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_3));
                         }
                         else
                         {
-                            SetDpi((byte)3, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3));
+                            SetDpi(3, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3));
                         }
                         break;
                     case 4:
@@ -1573,11 +1573,11 @@ namespace ZalriLor
 
                         if (MainWindow.mCurProfData.IsEnableY_4 && MainWindow.mCurProfData.Dpi_num == 4)
                         {
-                            SetDpi((byte)4, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_4));
+                            SetDpi(4, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_4));
                         }
                         else
                         {
-                            SetDpi((byte)4, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4));
+                            SetDpi(4, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4));
                         }
                         break;
                 }
@@ -1847,51 +1847,51 @@ namespace ZalriLor
                     case 1:
                         if (MainWindow.mCurProfData.IsEnableY_0 && MainWindow.mCurProfData.Dpi_num == 0)
                         {
-                            SetDpi((byte)0, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_0));
+                            SetDpi(0, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_0));
                         }
                         else
                         {
-                            SetDpi((byte)0, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0));
+                            SetDpi(0, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_0));
                         }
                         break;
                     case 2:
                         if (MainWindow.mCurProfData.IsEnableY_1 && MainWindow.mCurProfData.Dpi_num == 1)
                         {
-                            SetDpi((byte)1, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_1));
+                            SetDpi(1, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_1));
                         }
                         else
                         {
-                            SetDpi((byte)1, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1));
+                            SetDpi(1, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_1));
                         }
                         break;
                     case 3:
                         if (MainWindow.mCurProfData.IsEnableY_2 && MainWindow.mCurProfData.Dpi_num == 2)
                         {
-                            SetDpi((byte)2, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_2));
+                            SetDpi(2, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_2));
                         }
                         else
                         {
-                            SetDpi((byte)2, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2));
+                            SetDpi(2, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_2));
                         }
                         break;
                     case 4:
                         if (MainWindow.mCurProfData.IsEnableY_3 && MainWindow.mCurProfData.Dpi_num == 3)
                         {
-                            SetDpi((byte)3, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_3));
+                            SetDpi(3, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_3));
                         }
                         else
                         {
-                            SetDpi((byte)3, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3));
+                            SetDpi(3, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_3));
                         }
                         break;
                     case 5:
                         if (MainWindow.mCurProfData.IsEnableY_4 && MainWindow.mCurProfData.Dpi_num == 4)
                         {
-                            SetDpi((byte)4, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_4));
+                            SetDpi(4, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_y_4));
                         }
                         else
                         {
-                            SetDpi((byte)4, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4));
+                            SetDpi(4, DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4), DpiChangeByteValue(MainWindow.mCurProfData.Dpi_x_4));
                         }
                         break;
                 }

@@ -1462,20 +1462,20 @@ namespace ZalriLor
             {
                 case "StaticColor":
 
-                    this.StaticColor.Background = (Brush)new SolidColorBrush(Color.FromArgb(TempColor.A, TempColor.R, TempColor.G, TempColor.B));
+                    this.StaticColor.Background = new SolidColorBrush(Color.FromArgb(TempColor.A, TempColor.R, TempColor.G, TempColor.B));
 
                     return;
                 case "BreatheColor1":
-                    this.BreatheColor1.Background = (Brush)new SolidColorBrush(Color.FromArgb(TempColor.A,TempColor.R,TempColor.G,TempColor.B));
+                    this.BreatheColor1.Background = new SolidColorBrush(Color.FromArgb(TempColor.A,TempColor.R,TempColor.G,TempColor.B));
                     break;
                 case "BreatheColor2":
-                    this.BreatheColor2.Background = (Brush)new SolidColorBrush(Color.FromArgb(TempColor.A, TempColor.R, TempColor.G, TempColor.B));
+                    this.BreatheColor2.Background = new SolidColorBrush(Color.FromArgb(TempColor.A, TempColor.R, TempColor.G, TempColor.B));
                     break;
                 case "ReactionColor1":
-                    this.ReactionColor1.Background = (Brush)new SolidColorBrush(Color.FromArgb(TempColor.A, TempColor.R, TempColor.G, TempColor.B));
+                    this.ReactionColor1.Background = new SolidColorBrush(Color.FromArgb(TempColor.A, TempColor.R, TempColor.G, TempColor.B));
                     break;
                 case "ReactionColor2":
-                    this.ReactionColor2.Background = (Brush)new SolidColorBrush(Color.FromArgb(TempColor.A, TempColor.R, TempColor.G, TempColor.B));
+                    this.ReactionColor2.Background = new SolidColorBrush(Color.FromArgb(TempColor.A, TempColor.R, TempColor.G, TempColor.B));
                     break;
             }
 
@@ -1495,11 +1495,11 @@ namespace ZalriLor
                 SynProfile_Manage.UpdateStart(ColorPics.SaveID, 0);
                 if (colorDialog1.BasePic.IsMouseDownHs)
                 {
-                    ColorDialog1_MyAppEvent((Color)((SolidColorBrush)this.colorDialog1.BasePic.Preview.Background).Color);
+                    ColorDialog1_MyAppEvent(((SolidColorBrush)this.colorDialog1.BasePic.Preview.Background).Color);
                 }
                 if (colorDialog1.BasePic.IsMouseDownL == true)
                 {
-                    this.ColorDialog1_MyAppEvent((Color)((SolidColorBrush)this.colorDialog1.BasePic.Preview.Background).Color);
+                    this.ColorDialog1_MyAppEvent(((SolidColorBrush)this.colorDialog1.BasePic.Preview.Background).Color);
                 }
                 colorDialog1.BasePic.IsMouseDownHs = false;
                 colorDialog1.BasePic.IsMouseDownL = false;
@@ -1512,11 +1512,11 @@ namespace ZalriLor
                 SynProfile_Manage.UpdateStart(ColorPics.SaveID, 1);
                 if (colorDialog1.UserPic.IsMouseDownHs == true)
                 {
-                    this.ColorDialog1_MyAppEvent((Color)((SolidColorBrush)this.colorDialog1.UserPic.Preview.Background).Color);
+                    this.ColorDialog1_MyAppEvent(((SolidColorBrush)this.colorDialog1.UserPic.Preview.Background).Color);
                 }
                 if (colorDialog1.UserPic.IsMouseDownL == true)
                 {
-                    this.ColorDialog1_MyAppEvent((Color)((SolidColorBrush)this.colorDialog1.UserPic.Preview.Background).Color);
+                    this.ColorDialog1_MyAppEvent(((SolidColorBrush)this.colorDialog1.UserPic.Preview.Background).Color);
                 }
                 colorDialog1.UserPic.IsMouseDownHs = false;
                 colorDialog1.UserPic.IsMouseDownL = false;
@@ -1535,12 +1535,12 @@ namespace ZalriLor
                 SynProfile_Manage.UpdateStart(ColorPics.SaveID, 0);
                 if (colorDialog2.BasePic.IsMouseDownHs)
                 {
-                    this.ColorDialog1_MyAppEvent((Color)((SolidColorBrush)this.colorDialog2.BasePic.Preview.Background).Color);
+                    this.ColorDialog1_MyAppEvent(((SolidColorBrush)this.colorDialog2.BasePic.Preview.Background).Color);
                 }
                 if (colorDialog2.BasePic.IsMouseDownL)
                 {
 
-                    this.ColorDialog1_MyAppEvent((Color)((SolidColorBrush)this.colorDialog2.BasePic.Preview.Background).Color);
+                    this.ColorDialog1_MyAppEvent(((SolidColorBrush)this.colorDialog2.BasePic.Preview.Background).Color);
                 }
                 colorDialog2.BasePic.IsMouseDownL = false;
                 colorDialog2.BasePic.IsMouseDownHs = false;
@@ -1552,13 +1552,13 @@ namespace ZalriLor
                 SynProfile_Manage.UpdateStart(ColorPics.SaveID, 1);
                 if (colorDialog2.UserPic.IsMouseDownHs == true)
                 {
-                    this.ColorDialog1_MyAppEvent((Color)((SolidColorBrush)this.colorDialog2.UserPic.Preview.Background).Color);
+                    this.ColorDialog1_MyAppEvent(((SolidColorBrush)this.colorDialog2.UserPic.Preview.Background).Color);
                 }
                 if (colorDialog2.UserPic.IsMouseDownL == true)
                 {
 
 
-                    this.ColorDialog1_MyAppEvent((Color)((SolidColorBrush)this.colorDialog2.UserPic.Preview.Background).Color);
+                    this.ColorDialog1_MyAppEvent(((SolidColorBrush)this.colorDialog2.UserPic.Preview.Background).Color);
                 }
                 colorDialog2.UserPic.IsMouseDownHs = false;
                 colorDialog2.UserPic.IsMouseDownL = false;
@@ -1577,12 +1577,12 @@ namespace ZalriLor
                 SynProfile_Manage.UpdateStart(ColorPics.SaveID, 0);
                 if (colorDialog3.BasePic.IsMouseDownHs)
                 {
-                    this.ColorDialog1_MyAppEvent((Color)((SolidColorBrush)this.colorDialog3.BasePic.Preview.Background).Color);
+                    this.ColorDialog1_MyAppEvent(((SolidColorBrush)this.colorDialog3.BasePic.Preview.Background).Color);
                 }
                 if (colorDialog3.BasePic.IsMouseDownL)
                 {
 
-                    this.ColorDialog1_MyAppEvent((Color)((SolidColorBrush)this.colorDialog3.BasePic.Preview.Background).Color);
+                    this.ColorDialog1_MyAppEvent(((SolidColorBrush)this.colorDialog3.BasePic.Preview.Background).Color);
                 }
                 colorDialog3.BasePic.IsMouseDownL = false;
                 colorDialog3.BasePic.IsMouseDownHs = false;
@@ -1594,13 +1594,13 @@ namespace ZalriLor
                 SynProfile_Manage.UpdateStart(ColorPics.SaveID, 1);
                 if (colorDialog3.UserPic.IsMouseDownHs == true)
                 {
-                    this.ColorDialog1_MyAppEvent((Color)((SolidColorBrush)this.colorDialog3.UserPic.Preview.Background).Color);
+                    this.ColorDialog1_MyAppEvent(((SolidColorBrush)this.colorDialog3.UserPic.Preview.Background).Color);
                 }
                 if (colorDialog3.UserPic.IsMouseDownL == true)
                 {
 
 
-                    this.ColorDialog1_MyAppEvent((Color)((SolidColorBrush)this.colorDialog3.UserPic.Preview.Background).Color);
+                    this.ColorDialog1_MyAppEvent(((SolidColorBrush)this.colorDialog3.UserPic.Preview.Background).Color);
                 }
                 colorDialog3.UserPic.IsMouseDownHs = false;
                 colorDialog3.UserPic.IsMouseDownL = false;
