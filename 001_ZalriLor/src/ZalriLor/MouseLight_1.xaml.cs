@@ -498,7 +498,6 @@ namespace ZalriLor
         {
             byte[] temp = new byte[12];
             int ColorfulTemp = 20;
-            int hhh = 0;
             Color color = Color.FromArgb(0xff, 0xf5, 0, 0);
             Color color2 = Color.FromArgb(0xff, 0xf5, 0, 0);
             switch (lType)
@@ -516,12 +515,10 @@ namespace ZalriLor
                     // 0–255, or they wrap (256 is sent as 0). The same applies to every speed
                     // below.
                     temp[3] = (byte)ColorfulTemp;
-                    hhh = MainWindow.mCurProfData.WaveType;
-                    temp[4] = (byte)hhh;
+                    temp[4] = (byte)MainWindow.mCurProfData.WaveType;
                     // Direction byte is 0 for left and 1 otherwise, so an unset pair is sent as
                     // right.
-                    int uuu = MainWindow.mCurProfData.WaveIsLeft ? 0 : 1;
-                    temp[5] = (byte)uuu;
+                    temp[5] = (byte)(MainWindow.mCurProfData.WaveIsLeft ? 0 : 1);
                     break;
                 case LightType.Breathe:
                     MainWindow.mCurProfData.LightType = 1002;

@@ -3391,9 +3391,7 @@ namespace ZalriLor
         {
             MessageBoxs messageBoxs = new MessageBoxs("是否确认删除所有按键记录");
             messageBoxs.ShowDialog();
-            bool? dialogResult = messageBoxs.DialogResult;
-            bool flag = true;
-            if (dialogResult.GetValueOrDefault() == flag && dialogResult.HasValue)
+            if (messageBoxs.DialogResult == true)
             {
                 if (this.EmpObjec.Litem.Count > 0)
                 {

@@ -93,9 +93,7 @@ namespace ZalriLor
         /// </summary>
         private void _MouseHid_SetDPI_Event(int mIndex)
         {
-            int num;
-            num = mIndex;
-            MainWindow.mCurProfData.Dpi_num = num;
+            MainWindow.mCurProfData.Dpi_num = mIndex;
         }
 
         /// <summary>

@@ -777,10 +777,8 @@ namespace ZalriLor
                         // Unused tail bytes stay 0. For example, Static with SticTrs 100, random
                         // colour off and colour (255,128,0) gives {3,100,0,255,128,0,0,0,0,0,0,0}.
                         byte[] p = new byte[12];
-                        Color temp;
-                        temp = new Color();
-                        Color temp_2;
-                        temp_2 = new Color();
+                        Color temp = new Color();
+                        Color temp_2 = new Color();
                         switch (tempPloy.LayerItems[i1].LightType)
                         {
                             case ItemType.Static:
