@@ -140,7 +140,7 @@ namespace BootLoader
                 {
                     //进行AT更新
                     Byte[] OutBuff = new Byte[65];
-                    OutBuff[1] = 0x11;
+                    OutBuff[1] = ZalriLor.CommandManager.CMD_BOOTLOADER;
                     m_MyHID.SendToDevice64(OutBuff);
                 }
             }
@@ -234,7 +234,7 @@ namespace BootLoader
 
                 //进行AT更新
                 Byte[] OutBuff = new Byte[65];
-                OutBuff[1] = 0x11;
+                OutBuff[1] = ZalriLor.CommandManager.CMD_BOOTLOADER;
                 m_CurrentMode = m_MyHID.SendToDevice64(OutBuff) ? CyBootloaderUpdateMode.AT : CyBootloaderUpdateMode.MT;
 
                 if (m_CurrentMode == CyBootloaderUpdateMode.MT)

@@ -678,7 +678,7 @@ namespace ZalriLor
                         // packet's 1-based index and bytes 5-6 the packet total, both high byte
                         // first. Byte 7 is the number of payload bytes that follow. Byte 0 stays
                         // zero.
-                        PackBuf[1] = 0xfd;
+                        PackBuf[1] = CommandManager.CMD_MACRO_DATA;
                         PackBuf[2] = (byte)this.MacroNameItem.MacroID;
                         PackBuf[3] = (byte)(this.PackIndex >> 8);
                         PackBuf[4] = (byte)this.PackIndex;
@@ -2104,7 +2104,7 @@ namespace ZalriLor
         private bool DelMacro(int ID)
         {
             byte[] PackBuf = new byte[65];
-            PackBuf[1] = 0xfb;
+            PackBuf[1] = CommandManager.CMD_DELETE_MACRO;
             PackBuf[2] = (byte)ID;
             return MainWindow._MouseHid.SendToDevice64(PackBuf, false, 1);
         }
@@ -2325,7 +2325,7 @@ namespace ZalriLor
                     int temp = this.EmpObjec.MarcoId;
                     byte p_id = (byte)temp;
                     byte[] PackBuf = new byte[65];
-                    PackBuf[1] = 0xfc;
+                    PackBuf[1] = CommandManager.CMD_READ_MACRO;
                     PackBuf[2] = 1;
                     PackBuf[3] = p_id;
                     // lastSelectPID is set only by bt_true_Click, so a reselection right after a
@@ -2442,7 +2442,7 @@ namespace ZalriLor
 
             MacroNameToBuff(MacroNameItem.MacroName, getCheckedType(), Convert.ToInt32(this.txt_delaySec.Text));
             byte[] PackBuf = new byte[65];
-            PackBuf[1] = 0xfe;
+            PackBuf[1] = CommandManager.CMD_MACRO_HEADER;
             PackBuf[2] = (byte)this.MacroNameItem.MacroID;
             PackBuf[3] = (byte)(this.ListBoxItemPackList.Count >> 8);
             PackBuf[4] = (byte)this.ListBoxItemPackList.Count;

@@ -310,7 +310,7 @@ namespace ZalriLor
             if (MainWindow.isSendEnable && MainWindow.IsFinishLoad && !MainWindow.IsSwitching && !MainWindow.IsReportFristSwitch)
             {
                 byte[] sendBuffer = new byte[65];
-                sendBuffer[1] = 0x04;
+                sendBuffer[1] = CommandManager.CMD_PERFORMANCE;
                 sendBuffer[2] = 0x02;
                 sendBuffer[3] = (byte)MainWindow.CurMouseProfileIndex;
 
@@ -711,7 +711,7 @@ namespace ZalriLor
                 // Packet layout: index 0 stays zero, byte 1 is 0x04, and byte 2 selects the group.
                 // In group 0x01, byte 3 picks the action: 0x00 sets a level's X/Y, 0x01 sets the
                 // default level, and 0x02 sets the level count.
-                sendBuffer[1] = 0x04;
+                sendBuffer[1] = CommandManager.CMD_PERFORMANCE;
                 sendBuffer[2] = 0x01;   //启动档
                 sendBuffer[3] = 0x00;
                 sendBuffer[4] = mGrade;
@@ -747,7 +747,7 @@ namespace ZalriLor
         public static void SetMaxDpi(byte maxGrade)
         {
             byte[] sendBuffer = new byte[65];
-            sendBuffer[1] = 0x04;
+            sendBuffer[1] = CommandManager.CMD_PERFORMANCE;
             sendBuffer[2] = 0x01;   //启动档
             sendBuffer[3] = 0x02;
             sendBuffer[4] = maxGrade;
@@ -767,7 +767,7 @@ namespace ZalriLor
         {
             MainWindow.mCurProfData.Dpi_Default = mGrade;
             byte[] sendBuffer = new byte[65];
-            sendBuffer[1] = 0x04;
+            sendBuffer[1] = CommandManager.CMD_PERFORMANCE;
             sendBuffer[2] = 0x01;   //启动档
             sendBuffer[3] = 0x01;
             sendBuffer[4] = mGrade;
@@ -1711,7 +1711,7 @@ namespace ZalriLor
             if (MainWindow.isSendEnable)
             {
                 byte[] sendBuffer = new byte[65];
-                sendBuffer[1] = 0x04;
+                sendBuffer[1] = CommandManager.CMD_PERFORMANCE;
                 sendBuffer[2] = 0x03;   //加速方式
                 sendBuffer[3] = (byte)MainWindow.CurMouseProfileIndex;
                 sendBuffer[4] = (byte)pre;
